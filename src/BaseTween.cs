@@ -1,0 +1,20 @@
+using System;
+using UnityEngine;
+
+/// <summary>
+/// Per-run timing and easing that start() can choose by index.
+/// </summary>
+[System.Serializable]
+public class TransitionParams
+{
+    public float duration;
+    public float delay;
+    public EaseType easing;
+}
+
+/// <summary>
+/// Shared base type for the tween components; it adds no behaviour.
+/// </summary>
+public class BaseTween : MonoBehaviour
+{
+}
