@@ -1,6 +1,20 @@
 using System;
 using UnityEngine;
 
+public enum EaseType
+{
+    Linear,
+    EaseInQuad,
+    EaseOutQuad
+}
+
+public enum TweenType
+{
+    Once,
+    Loop,
+    PingPong
+}
+
 /// <summary>
 /// Per-run timing and easing that start() can choose by index.
 /// </summary>

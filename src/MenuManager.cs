@@ -54,7 +54,7 @@ public class MenuManager : Singleton<MenuManager>
     /// </summary>
     /// <param name="panel">Panel.</param>
     /// <param name="show">If set to <c>true</c> show.</param>
-    public void ShowPanel(GameObject panel, bool show)
+    public void ShowPanel(GameObject panel, bool show = true)
     {
         if (show)
         {
