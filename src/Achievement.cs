@@ -110,6 +110,7 @@ public class Achievement
             return;
         GameUiProgressManager.Instance.OnShowHomeButton();
         UIManager.Instance.ShowNotifications(true);
+        ShowGameplayPanel();
         collectRewardButton.image.sprite = collectSprite;
         isRewardCollectAble = true;
         collectLabel.gameObject.SetActive(true);

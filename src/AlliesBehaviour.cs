@@ -555,6 +555,7 @@ public class AlliesBehaviour : MonoBehaviour {
         StatsManager.Instance.AddGems(-1 * reviveCost);
         IsDead = false;
         SetAllyStatus();
+        AchievementsManager.Instance.OnReviveHero();
     }
 
     private void ReviveOnTime()

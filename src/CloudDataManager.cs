@@ -151,7 +151,7 @@ public class CloudDataManager : Singleton<CloudDataManager>
     public object GetData(string key)
     {
         key = key.Replace('.', '_');
-        return null;
+        return dataObject != null && dataObject.ContainsKey(key) ? dataObject[key] : null;
     }
 
 }

@@ -216,7 +216,7 @@ public class GameManager : Singleton<GameManager>
         {
             TotalDamage += (playerDamageArtifect.CurrentValue / 100) * damageValue;
         }
-        else if(allyDamageArtifect.CurrentLevel > 0)
+        else if(!isPlayerDamage && allyDamageArtifect.CurrentLevel > 0)
         {
             TotalDamage += (allyDamageArtifect.CurrentValue /100) *damageValue;
         }

@@ -231,8 +231,8 @@ public class StageManager : Singleton<StageManager> {
 		AchievementsManager.Instance.OnStageComplete ();
 		SoundManager.Instance.OnEnenmyDead ();
 		
-		// CurrentLevel greater than 9 and equal to 1 cannot both hold, so this drop never runs.
-		if(CurrentLevel > 9 && (CurrentLevel - 1) == 0){
+		// A relic drops on every tenth level past level 10: 11, 21, 31 and so on.
+		if(CurrentLevel > 9 && (CurrentLevel - 1) % 10 == 0){
 			GoldDropManager.Instance.DropRelic(1f);
 		}
 		// Ask user fro rating upon level 5 multiples

@@ -165,6 +165,7 @@ public class UIManager : Singleton<UIManager>
     public void SetMenuStatus()
     {
         SetTapDamage();
+        SetDamageUpgradeButtonStatus();
         earningsLabel.text = NumberValueConverter.Instance.Convert(StatsManager.Instance.CurrentEarnings);
 
         int gems = StatsManager.Instance.Gems;
