@@ -81,10 +81,12 @@ namespace UnityEngine
 
     /// <summary>
     /// Kept in a JSON file whose path is the GAME_PREFS_FILE setting (default game-prefs.json);
-    /// changes are written at the end of each frame and on pause and quit.
+    /// changes are written at the end of each frame and on pause and quit. Locked, as the cloud
+    /// stand-in's callbacks read it from the thread pool.
     /// </summary>
     public static class PlayerPrefs
     {
+        static readonly object gate = new object();
         static Dictionary<string, object> values;
         static bool dirty;
 
@@ -127,6 +129,14 @@ namespace UnityEngine
 
         public static void Save()
         {
+            lock (gate)
+            {
+                SaveLocked();
+            }
+        }
+
+        static void SaveLocked()
+        {
             Dictionary<string, object[]> typed = new Dictionary<string, object[]>();
             foreach (KeyValuePair<string, object> pair in Values)
             {
@@ -138,19 +148,27 @@ namespace UnityEngine
 
         public static bool HasKey(string key)
         {
-            return Values.ContainsKey(key);
-        }
-
-        public static void DeleteAll()
-        {
-            Values.Clear();
-            dirty = true;
+            lock (gate)
+            {
+                return Values.ContainsKey(key);
+            }
         }
 
         static void Set(string key, object value)
         {
-            Values[key] = value;
-            dirty = true;
+            lock (gate)
+            {
+                Values[key] = value;
+                dirty = true;
+            }
+        }
+
+        static object Get(string key)
+        {
+            lock (gate)
+            {
+                return Values.TryGetValue(key, out object v) ? v : null;
+            }
         }
 
         public static void SetInt(string key, int value)
@@ -170,17 +188,17 @@ namespace UnityEngine
 
         public static int GetInt(string key, int defaultValue = 0)
         {
-            return Values.TryGetValue(key, out object v) && v is int i ? i : defaultValue;
+            return Get(key) is int i ? i : defaultValue;
         }
 
         public static float GetFloat(string key, float defaultValue = 0f)
         {
-            return Values.TryGetValue(key, out object v) && v is float f ? f : defaultValue;
+            return Get(key) is float f ? f : defaultValue;
         }
 
         public static string GetString(string key, string defaultValue = "")
         {
-            return Values.TryGetValue(key, out object v) && v is string s ? s : defaultValue;
+            return Get(key) is string s ? s : defaultValue;
         }
     }
 
