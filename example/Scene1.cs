@@ -450,7 +450,7 @@ public static partial class Scenes
             Obj("FloatingLabels", canvas);
 
             GameObject title = Obj("Title", canvas);
-            title.AddComponent<Text>().text = "Slash Heroes: Food Monsters\nTap to start";
+            title.AddComponent<Text>().text = "Tap to start";
             game.title = title;
 
             homePanel = Panel("HomePanel", canvas, TabRect);
