@@ -82,9 +82,9 @@ public class Achievement
 
     void SetStatus()
     {
-        // Status 0 is special-cased because the log of 0 is negative infinity. With ratio 2 and
-        // status 10, log2(10) is 3.32, giving level 4.
-        calculatedLevel = (CurrentStatus == 0) ? 0 : (int)Mathf.Log(CurrentStatus, goalIncreaseRatio) + 1;
+        // The level the status has earned under the goal formula below: level L needs
+        // ratio^(L-1) + constant. With ratio 2, constant 10 and status 12, log2(2) is 1, giving 2.
+        calculatedLevel = (CurrentStatus <= goalConstant) ? 0 : (int)Mathf.Log(CurrentStatus - goalConstant, goalIncreaseRatio) + 1;
 
         // Reading CurrentLevel here refreshes currentLevel, which the next line relies on. With
         // ratio 2, level 3 and constant 10, the goal is 8+10=18.

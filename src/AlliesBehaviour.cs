@@ -225,8 +225,6 @@ public class AlliesBehaviour : MonoBehaviour {
     {
         SetAllyStatus();
         startTime = Time.time;
-        upgradeDPSButton.onClick.AddListener(UpgradeDPSButtonCallBack);
-        upgradeHPButton.onClick.AddListener(UpgradeHPButtonCallBack);
         heroButton.onClick.AddListener(OnTapHero);
         unlockButton.onClick.AddListener(UpgradeDPSButtonCallBack);
         reviveButton.onClick.AddListener(Revive);

@@ -93,6 +93,8 @@ public class EnemiesBehaviour : MonoBehaviour {
         if (health <= 0)
         {
             gameObject.SetActive(false);
+            // Dropped before the next enemy is set up on this object, which replaces goldToEarn.
+            Singleton<GoldDropManager>.Instance.DropGold(goldToEarn);
             switch (enemyType)
             {
                 case EnemyType.BOSS:
@@ -103,8 +105,6 @@ public class EnemiesBehaviour : MonoBehaviour {
                     Singleton<StageManager>.Instance.OnMinnionDead();
                     break;
             }
-
-            Singleton<GoldDropManager>.Instance.DropGold(goldToEarn);
         }
     }
 

@@ -129,7 +129,7 @@ public class PowerUpsBehaviour : MonoBehaviour
 		yield return new WaitForSeconds (1f);
 		isPowerUpUsed = true;
 		GameObject effect = Instantiate (particleEffect);
-		Singleton<GameManager>.Instance.DoDamage (ally.damage * Constants.allyPowerUpConstant, false);
+		Singleton<GameManager>.Instance.DoDamage (ally.damage * damageValue, false);
 		ResetAtTime = DateTime.Now.AddSeconds (timeToResetInSeconds);
 		SetButtonStatus ();
 		Singleton<SoundManager>.Instance.PlayClipOnTapSource (soundEffect);

@@ -190,9 +190,7 @@ public class StatsManager : Singleton<StatsManager> {
 		// Callers must check CanUpgardePlayerDamage first; nothing here stops earnings going
 		// negative.
 		CurrentEarnings = currentEarnings - costToUpgardePlayerDamage;
-		// Uses the field, which the preceding CanUpgardePlayerDamage or Start reads do not
-		// refresh, so playerLevel must already be loaded.
-		PlayerLevel = playerLevel + 1;
+		PlayerLevel = PlayerLevel + 1;
 		if(PlayerLevel % 10 == 0){
 			// When milestine of 10th level has achieved, play special sound
 			SoundManager.Instance.OnLevelUp ();
