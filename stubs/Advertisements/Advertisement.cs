@@ -13,7 +13,7 @@ namespace UnityEngine.Advertisements
 
     public static class Advertisement
     {
-        private static volatile bool initialized;
+        internal static volatile bool initialized;
 
         public static void Initialize(string appId, bool testMode)
         {

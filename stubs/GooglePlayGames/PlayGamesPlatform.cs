@@ -11,7 +11,7 @@ namespace GooglePlayGames
         public static bool DebugLogEnabled;
 
         private static readonly object sync = new object();
-        private static PlayGamesPlatform instance;
+        internal static PlayGamesPlatform instance;
 
         private readonly LocalPlayer player = new LocalPlayer();
         private readonly Dictionary<string, long> bestScores = new Dictionary<string, long>();

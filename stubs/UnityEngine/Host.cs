@@ -103,8 +103,8 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// Forgets every scene object, timer and input, and reloads PlayerPrefs from its file, as a
-        /// new start of the program would.
+        /// Forgets every scene object, timer and input, the plugins' sign-in and initialisation, and
+        /// reloads PlayerPrefs from its file, as a new start of the program would.
         /// </summary>
         public static void Reset()
         {
@@ -125,6 +125,10 @@ namespace UnityEngine
             Time.timeScale = 1;
             Input.Clear();
             PlayerPrefs.Reload();
+            Advertisements.Advertisement.initialized = false;
+            GooglePlayGames.PlayGamesPlatform.instance = null;
+            Social.Active = null;
+            GPaymnetManagerExample.isInited = false;
         }
 
         public static void Frame()
