@@ -81,12 +81,10 @@ namespace UnityEngine
 
     /// <summary>
     /// Kept in a JSON file whose path is the GAME_PREFS_FILE setting (default game-prefs.json);
-    /// changes are written at the end of each frame and on pause and quit. Locked, as the cloud
-    /// stand-in's callbacks read it from the thread pool.
+    /// changes are written at the end of each frame and on pause and quit.
     /// </summary>
     public static class PlayerPrefs
     {
-        static readonly object gate = new object();
         static Dictionary<string, object> values;
         static bool dirty;
 
@@ -129,14 +127,6 @@ namespace UnityEngine
 
         public static void Save()
         {
-            lock (gate)
-            {
-                SaveLocked();
-            }
-        }
-
-        static void SaveLocked()
-        {
             Dictionary<string, object[]> typed = new Dictionary<string, object[]>();
             foreach (KeyValuePair<string, object> pair in Values)
             {
@@ -148,27 +138,18 @@ namespace UnityEngine
 
         public static bool HasKey(string key)
         {
-            lock (gate)
-            {
-                return Values.ContainsKey(key);
-            }
+            return Values.ContainsKey(key);
         }
 
         static void Set(string key, object value)
         {
-            lock (gate)
-            {
-                Values[key] = value;
-                dirty = true;
-            }
+            Values[key] = value;
+            dirty = true;
         }
 
         static object Get(string key)
         {
-            lock (gate)
-            {
-                return Values.TryGetValue(key, out object v) ? v : null;
-            }
+            return Values.TryGetValue(key, out object v) ? v : null;
         }
 
         public static void SetInt(string key, int value)

@@ -7,6 +7,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
 using System.Text;
+using System.Threading.Tasks;
 using UnityEngine.Events;
 using UnityEngine.UI;
 
@@ -34,6 +35,50 @@ namespace UnityEngine
         static GameObject clickTarget;
         internal static string guiClick;
         internal static List<string> guiButtons = new List<string>();
+
+        sealed class MainThread : TaskScheduler
+        {
+            static readonly MainThread scheduler = new MainThread();
+            readonly Queue<Task> queue = new Queue<Task>();
+
+            public static void Run(Action body)
+            {
+                Task task = new Task(body);
+                task.Start(scheduler);
+                while (true)
+                {
+                    Task next;
+                    lock (scheduler.queue)
+                    {
+                        if (scheduler.queue.Count == 0) break;
+                        next = scheduler.queue.Dequeue();
+                    }
+                    scheduler.TryExecuteTask(next);
+                }
+                task.GetAwaiter().GetResult();
+            }
+
+            protected override void QueueTask(Task task)
+            {
+                lock (queue)
+                {
+                    queue.Enqueue(task);
+                }
+            }
+
+            protected override bool TryExecuteTaskInline(Task task, bool taskWasPreviouslyQueued)
+            {
+                return false;
+            }
+
+            protected override IEnumerable<Task> GetScheduledTasks()
+            {
+                lock (queue)
+                {
+                    return queue.ToArray();
+                }
+            }
+        }
 
         class Routine
         {
@@ -131,7 +176,16 @@ namespace UnityEngine
             GPaymnetManagerExample.isInited = false;
         }
 
+        /// <summary>
+        /// Runs one frame on the main thread; task continuations that the frame's code schedules
+        /// (the cloud stand-in's ContinueWith) run at its end, on the same thread.
+        /// </summary>
         public static void Frame()
+        {
+            MainThread.Run(FrameBody);
+        }
+
+        static void FrameBody()
         {
             frame++;
             Time.deltaTime = Step * Time.timeScale;
