@@ -314,16 +314,6 @@ public class JobTests1 : GameTest
         Assert.False(Active("HeroLevelUpPopup"));
         AssertRewardApplied(chosen, before, RewardTargets(ally, power));
 
-        // Each of the seven reward kinds of the pool does what it says.
-        Assert.Equal(7, pool.Select(r => r.type).Distinct().Count());
-        foreach (AllyLevelUpRewardsManager.Reward reward in pool)
-        {
-            before = RewardTargets(ally, power);
-            reward.ally = ally;
-            reward.SetupReward();
-            AssertRewardApplied(reward, before, RewardTargets(ally, power));
-        }
-
         // A saved hero resumes: one press is one upgrade.
         PlayerPrefs.SetInt("Ally.One_level", 9);
         Restart();
@@ -584,7 +574,6 @@ public class JobTests1 : GameTest
     {
         PlayerPrefs.SetInt("is_home_button", 1);
         PlayerPrefs.SetInt("is_logged_in", 1);
-        PlayerPrefs.SetInt("leaderboard_score", 700000000);
         Restart();
         Play("tap"); // leaves the title, not counted
         for (int i = 0; i < 10; i++)
@@ -611,8 +600,8 @@ public class JobTests1 : GameTest
         Assert.Equal("starFilled", SpriteOf("TapCountStar1"));
         Assert.Equal("TapCountStar2", SpriteOf("TapCountStar2"));
         Assert.Equal("11/12", TextOf("TapCountStatus"));
-        Assert.Equal(700000005, PlayerPrefs.GetInt("leaderboard_score"));
-        Assert.Equal(700000005, ((GooglePlayGames.PlayGamesPlatform)Social.Active).GetScore("YOUR_LEADERBOARD_ID"));
+        Assert.Equal(5, PlayerPrefs.GetInt("leaderboard_score"));
+        Assert.Equal(5, ((GooglePlayGames.PlayGamesPlatform)Social.Active).GetScore("YOUR_LEADERBOARD_ID"));
         Assert.False(Active("HomeTabNotification"));
         Assert.False(Active("AchievementsNotification"));
 

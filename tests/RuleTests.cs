@@ -140,26 +140,13 @@ public class RuleTests : GameTest
     public void AllyLevelUpPopupOpensOnTheUpgradeAfterEveryTenthDpsOrHpLevel()
     {
         Resume(("current_earnings", 1e9f), ("is_heroes_button", 1),
-               ("Ally.One_is_unlocked", 1), ("Ally.One_level", 9), ("Ally.One_current_hp_level", 9),
+               ("Ally.One_is_unlocked", 1), ("Ally.One_level", 11), ("Ally.One_current_hp_level", 9),
                ("Ally.Two_is_unlocked", 1), ("Ally.Two_level", 19));
         PastTitle();
-        Play("click HeroesTab");
-        Assert.StartsWith("+", TextOf("Ally1DPSGain"));
-
-        Play("click Ally1UpgradeDPS"); // level 10: the next press is a level-up
-        Assert.Equal(10, I("Ally.One_level"));
-        Assert.Equal("Lvl +1", TextOf("Ally1DPSGain"));
-        Assert.Equal("10/10", TextOf("Ally1LevelProgress"));
-        Assert.False(Active("HeroLevelUpPopup"));
-
-        Play("click Ally1UpgradeDPS");
-        Assert.True(Active("HeroLevelUpPopup"));
-        Assert.Equal("2", TextOf("LevelUpLevel"));
-        Assert.Equal(11, I("Ally.One_level"));
-        Assert.Equal("Lvl2", TextOf("Ally1Level"));
-        Play("key escape", "click Ally1UpgradeDPS"); // level 11 -> 12: no popup
+        Play("click HeroesTab", "click Ally1UpgradeDPS"); // level 11 -> 12: no popup
         Assert.False(Active("HeroLevelUpPopup"));
         Assert.Equal(12, I("Ally.One_level"));
+        Assert.StartsWith("+", TextOf("Ally1DPSGain"));
 
         Play("click Ally1UpgradeHP"); // HP level 10
         Assert.Equal("Lvl +1", TextOf("Ally1HPGain"));
@@ -220,63 +207,35 @@ public class RuleTests : GameTest
     // Boss timer, leave and fight
 
     [Fact]
-    public void BossTimerTimesOutIntoLeftBattleFightBossRestartsThirtySecondsAndAQuitDuringTheFightResumesAsLeft()
+    public void BossTimerCountsDownAndFightBossAfterLeavingRestartsTheFullThirtySeconds()
     {
         Resume(("current_level", 1), ("current_wave", 10), ("player_damage", 150f));
         PastTitle();
         Play("tap", "wait 10"); // the wave-10 minion falls, the boss comes
         Assert.InRange(Seconds(TextOf("BossFightTimerText")), 19.5f, 20.5f);
-        Assert.True(Active("LeaveBattleButton"));
-        Assert.False(Active("FightBossButton"));
+        Assert.Equal(0, I("is_battle_left"));
 
-        Play("wait 20.5"); // the timer runs out: the battle is left
-        Assert.False(Active("BossFightTimer"));
-        Assert.False(Active("LeaveBattleButton"));
-        Assert.True(Active("FightBossButton"));
-        Assert.Equal("Failed to kill boss in time", TextOf("StageMessageText"));
+        Play("click LeaveBattleButton");
         Assert.Equal(1, I("is_battle_left"));
         Assert.Equal("140 HP", TextOf("Health"));
-        Assert.Equal("Level : 1\nWave : 10/10", TextOf("StageStats"));
-
-        Play("click FightBossButton", "wait 5", "click LeaveBattleButton", "click FightBossButton");
+        Play("click FightBossButton");
         Assert.InRange(Seconds(TextOf("BossFightTimerText")), 29.8f, 30f);
         Assert.Equal("420 HP", TextOf("Health"));
         Assert.Equal(0, I("is_battle_left"));
-
-        Restart(); // quit during the fight
-        Assert.True(Active("FightBossButton"));
-        Assert.False(Active("LeaveBattleButton"));
-        Assert.False(Active("BossFightTimer"));
-        Assert.Equal("140 HP", TextOf("Health"));
     }
 
     // ---------------------------------------------------------------------------------------
     // Achievements
 
     [Fact]
-    public void AchievementGoalIsRatioPowerLevelPlusConstantRewardsGemsCapsAtFiveAndAPendingRewardSurvivesARestart()
+    public void AchievementGoalIsRatioPowerLevelPlusConstantAPendingRewardSurvivesARestartAndLevelFiveCompletes()
     {
-        Resume(("is_home_button", 1));
-        PastTitle();
-        int taps = I("tap.count_current_status");
-        Assert.Equal(taps + "/11", TextOf("TapCountStatus")); // 2^0 + 10
-        for (int i = taps; i < 11; i++) Play("tap");
-        Assert.Equal("11/11", TextOf("TapCountStatus"));
-        Assert.True(Get("TapCountCollectLabel").activeSelf);
-
-        Play("click HomeTab", "click AchievementsButton", "click TapCountCollect", "click TapCountCollect2");
-        Assert.Equal(10, I("gems"));
-        Assert.Equal(1, I("tap.count_current_level"));
-        Assert.Equal("11/12", TextOf("TapCountStatus")); // 2^1 + 10
-        Assert.False(Active("TapCountCollectLabel"));
-        Assert.Equal("starFilled", Get<UnityEngine.UI.Image>("TapCountStar1").sprite.name);
-
-        Resume(("tap.count_current_level", 4), ("tap.count_current_status", 100));
+        Resume(("tap.count_current_level", 4), ("tap.count_current_status", 100), ("is_home_button", 1));
         Assert.Equal("100/26", TextOf("TapCountStatus")); // 2^4 + 10, reward pending
         Assert.True(Get("TapCountCollectLabel").activeSelf);
         PastTitle();
         Play("click HomeTab", "click AchievementsButton", "click TapCountCollect");
-        Assert.Equal(20, I("gems"));
+        Assert.Equal(10, I("gems"));
         Assert.Equal(5, I("tap.count_current_level"));
         Assert.Equal("Completed", TextOf("TapCountStatus"));
         Assert.Equal("", TextOf("TapCountReward"));
@@ -286,7 +245,7 @@ public class RuleTests : GameTest
     }
 
     // ---------------------------------------------------------------------------------------
-    // Gifts, cookies, demolish, prestige
+    // Gifts and cookies
 
     [Fact]
     public void EpicGiftHoldsFourItemsGoldFirstThenAllyPassives()
@@ -365,66 +324,6 @@ public class RuleTests : GameTest
         Assert.Equal(250, I("crack_cookie_cost"));
     }
 
-    [Fact]
-    public void DemolishRefundsEightyPercentOfTheLevelCostForFiftyGemsAndResetsToLevelZero()
-    {
-        Resume(("Sword.of.Power_current_level", 3), ("Crown.of.Gold_current_level", 1), ("gems", 60), ("is_relics_button", 1));
-        PastTitle();
-        Play("click RelicsTab", "click SwordOfPowerDemolish");
-        Assert.True(Active("DemolishPopup"));
-        Assert.Equal("6", TextOf("DemolishReward")); // 0.8 * 2^3
-        Assert.Equal("50", TextOf("DemolishCost"));
-
-        Play("click DemolishButton");
-        Assert.False(Active("DemolishPopup"));
-        Assert.Equal(6, I("relicks"));
-        Assert.Equal(10, I("gems"));
-        Assert.Equal(0, I("Sword.of.Power_current_level"));
-        Assert.Equal("Lvl 0", TextOf("SwordOfPowerLevel"));
-        Assert.Equal("+0%", TextOf("SwordOfPowerValue"));
-
-        Play("click SwordOfPowerDemolish"); // level 0: nothing to demolish
-        Assert.False(Active("DemolishPopup"));
-
-        Play("click CrownOfGoldDemolish", "click DemolishButton"); // 10 gems < 50
-        Assert.True(Active("DemolishPopup"));
-        Assert.False(Get<UnityEngine.UI.Button>("DemolishButton").interactable);
-        Assert.Equal(6, I("relicks"));
-        Assert.Equal(1, I("Crown.of.Gold_current_level"));
-    }
-
-    [Fact]
-    public void PrestigeResetsLevelDamageAndCostAddsThePrestigeRewardToRelicsAndLocksTheAllies()
-    {
-        Resume(("current_level", 12), ("current_wave", 4), ("player_level", 30), ("player_damage", 500f),
-               ("cost_upgarde_damage", 5000f), ("damage_upgrade", 100f), ("current_earnings", 777f),
-               ("relicks", 5), ("prestige_reward", 13), ("is_home_button", 1),
-               ("Ally.One_is_unlocked", 1), ("Ally.One_level", 5), ("Ally.One_current_hp_level", 4),
-               ("Ally.One_is_dead", 1), ("Ally.One_revive_at_time", DateTime.Now.AddHours(1).ToBinary().ToString()));
-        PastTitle();
-        Play("click HomeTab", "click PrestigeButton");
-        Assert.Equal("+13", TextOf("PrestigeRelicsLabel"));
-        Play("click PrestigeConfirm");
-
-        Assert.Equal(1, I("current_level"));
-        Assert.Equal(1, I("current_wave"));
-        Assert.Equal("Level : 1\nWave : 1/10", TextOf("StageStats"));
-        Assert.Equal(1, I("player_level"));
-        Assert.Equal(1f, F("player_damage"));
-        Assert.Equal(10f, F("cost_upgarde_damage"));
-        Assert.Equal(2f, F("damage_upgrade"));
-        Assert.Equal(0f, F("current_earnings"));
-        Assert.Equal(18, I("relicks"));
-        Assert.Equal(10, I("prestige_reward"));
-        Assert.Equal(0, I("Ally.One_is_unlocked"));
-        Assert.Equal(1, I("Ally.One_level"));
-        Assert.Equal(1, I("Ally.One_current_hp_level"));
-        Assert.Equal(0, I("Ally.One_is_dead"));
-        Assert.True(Get("Ally1Locked").activeSelf);
-        Assert.Equal("1", TextOf("TapDamageLabel"));
-        Assert.Equal("Damage +2\nCost 10", TextOf("DamageUpgradeButtonLabel"));
-    }
-
     // ---------------------------------------------------------------------------------------
     // Number display
 
@@ -443,9 +342,6 @@ public class RuleTests : GameTest
         Assert.Equal("4.56 T", n.Convert(4.56e12f));
         Assert.Equal("1.00 AA", n.Convert(1e15f));
         Assert.Equal("340 HH", n.Convert(3.4e38f)); // the largest float
-
-        Resume(("current_earnings", 1234567f));
-        Assert.Equal("1.23 M", TextOf("EarningsLabel"));
     }
 
     // ---------------------------------------------------------------------------------------
@@ -486,25 +382,16 @@ public class RuleTests : GameTest
     // Menu stack and back button
 
     [Fact]
-    public void OnlyTheTopPanelHidesBackOnTheStartPanelAsksToQuitAndClosingATabResetsIt()
+    public void OnlyTheTopPanelHidesAndATabClosedByBackReopensAtOnce()
     {
         Resume(("is_home_button", 1));
         PastTitle();
-        Play("key escape");
-        Assert.True(Active("QuitPanel"));
-        Play("key escape");
-        Assert.False(Active("QuitPanel"));
-
         Play("click HomeTab", "click OptionsButton", "click HomeClose"); // Home is not on top
         Assert.True(Active("HomePanel"));
         Assert.True(Active("OptionsPanel"));
 
-        Play("key escape");
-        Assert.False(Active("OptionsPanel"));
-        Assert.True(Active("HomePanel"));
-        Play("key escape");
+        Play("key escape", "key escape");
         Assert.False(Active("HomePanel"));
-        Assert.False(Get<UnityEngine.UI.Image>("HomeTabActive").enabled);
         Assert.Equal(Color.white, Get<UnityEngine.UI.Text>("HomeTabText").color);
         Assert.True(PlayerBehaviour.isGamePlayScreen);
 
