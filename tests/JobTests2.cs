@@ -406,12 +406,7 @@ public class JobTests2 : GameTest
         ShowTabs("home");
         PlayerPrefs.SetInt("is_tap_tutorial", 1);
         Relaunch();
-        Play("click HomeTab", "click LeaderboardButton");
-        // Nothing else saves while the sign-in's query answers on the thread pool.
-        for (int i = 0; i < 3000 && CloudRecords().Length == 0; i++)
-        {
-            Host.Frame();
-        }
+        Play("click HomeTab", "click LeaderboardButton"); // the sign-in creates the player's record
         Assert.Equal("Player", Assert.Single(CloudRecords()).GetProperty("username").GetString());
 
         Play("click OptionsButton", "click FrenchButton", "click SoundToggle");

@@ -438,7 +438,7 @@ namespace UnityEngine
             if (mb.enabled && mb.gameObject.activeInHierarchy) Call(mb, "OnEnable", null);
         }
 
-        internal static void Deactivate(GameObject go, bool destroying)
+        internal static void Deactivate(GameObject go)
         {
             if (loading) return;
             foreach (Component c in go.components.ToArray())
@@ -448,7 +448,7 @@ namespace UnityEngine
             routines.RemoveAll(r => r.owner.gameObject == go);
             foreach (Transform child in go.transform)
             {
-                if (child.gameObject.activeSelf) Deactivate(child.gameObject, destroying);
+                if (child.gameObject.activeSelf) Deactivate(child.gameObject);
             }
         }
 
@@ -462,7 +462,7 @@ namespace UnityEngine
             if (obj.destroyed) return;
             if (obj is GameObject go)
             {
-                if (go.inScene && go.activeInHierarchy) Deactivate(go, true);
+                if (go.inScene && go.activeInHierarchy) Deactivate(go);
                 if (go.transform.parent != null) go.transform.SetParentRaw(null);
                 MarkDestroyed(go);
                 objects.RemoveAll(o => o.destroyed);

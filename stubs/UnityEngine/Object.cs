@@ -189,7 +189,7 @@ namespace UnityEngine
             active = value;
             if (!inScene) return;
             if (!wasActive && activeInHierarchy) Host.Activate(this);
-            else if (wasActive && !activeInHierarchy) Host.Deactivate(this, false);
+            else if (wasActive && !activeInHierarchy) Host.Deactivate(this);
         }
 
         public bool CompareTag(string value)
