@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -84,6 +85,22 @@ public abstract class GameTest : IDisposable
     protected static bool Active(string name)
     {
         return Get(name).activeInHierarchy;
+    }
+
+    /// <summary>
+    /// Moves a manager's private device-clock deadline into the past, as time passing would.
+    /// </summary>
+    protected static void ClockPassed(object manager, string field)
+    {
+        manager.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(manager, DateTime.Now.AddSeconds(-1));
+    }
+
+    /// <summary>
+    /// A saved device-clock time, kept as the game keeps it (DateTime binary text).
+    /// </summary>
+    protected static void SaveTime(string key, DateTime time)
+    {
+        PlayerPrefs.SetString(key, time.ToBinary().ToString());
     }
 
     public void Dispose()

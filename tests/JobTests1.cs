@@ -26,12 +26,6 @@ public class JobTests1 : GameTest
         return Get<Image>(name).sprite.name;
     }
 
-    /// <summary>Moves a manager's private device-clock deadline into the past, as time passing would.</summary>
-    static void ClockPassed(object manager, string field)
-    {
-        manager.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(manager, DateTime.Now.AddSeconds(-1));
-    }
-
     static TimeSpan TimeUntil(object manager, string field)
     {
         return (DateTime)manager.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(manager) - DateTime.Now;
@@ -366,7 +360,7 @@ public class JobTests1 : GameTest
 
         // Dead when the game closed, and the revive time passed meanwhile.
         PlayerPrefs.SetInt("Ally.One_is_dead", 1);
-        PlayerPrefs.SetString("Ally.One_revive_at_time", DateTime.Now.AddSeconds(-1).ToBinary().ToString());
+        SaveTime("Ally.One_revive_at_time", DateTime.Now.AddSeconds(-1));
         Restart();
         Play("wait 0.1");
         Assert.False(Active("Ally1Dead"));
@@ -406,7 +400,7 @@ public class JobTests1 : GameTest
         Restart();
         Assert.False(Get<Button>("Ally1PowerUp").interactable);
         Assert.True(Active("Ally1PowerUpTimer"));
-        PlayerPrefs.SetString("Ally.One_reset_at_time", DateTime.Now.AddSeconds(-1).ToBinary().ToString());
+        SaveTime("Ally.One_reset_at_time", DateTime.Now.AddSeconds(-1));
         Restart();
         Assert.True(Get<Button>("Ally1PowerUp").interactable);
         Assert.False(Active("Ally1PowerUpTimer"));

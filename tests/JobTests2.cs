@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Text.Json;
 using GooglePlayGames;
 using UnityEngine;
@@ -59,19 +58,6 @@ public class JobTests2 : GameTest
     static int Count(string text, string part)
     {
         return text.Split(part).Length - 1;
-    }
-
-    static void SaveTime(string key, DateTime time)
-    {
-        PlayerPrefs.SetString(key, time.ToBinary().ToString());
-    }
-
-    /// <summary>
-    /// A device-clock timer kept only in a private field: its time has come.
-    /// </summary>
-    static void TimeHasCome<T>(string field)
-    {
-        typeof(T).GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(Get<T>(typeof(T).Name), DateTime.Now.AddSeconds(-1));
     }
 
     static void ShowTabs(params string[] buttons)
@@ -552,7 +538,7 @@ public class JobTests2 : GameTest
         Assert.NotEqual(angle, Get("DealEffect").transform.eulerAngles.z);
 
         // TransitionScale: the fairy button pulses.
-        TimeHasCome<FairyRewardsManager>("startTime");
+        ClockPassed(Get<FairyRewardsManager>("FairyRewardsManager"), "startTime");
         Play("wait 0.3");
         Assert.InRange(Get("FairyButton").transform.localScale.x, 1.01f, 1.19f);
     }
@@ -565,7 +551,7 @@ public class JobTests2 : GameTest
     {
         // Unity Ads starts uninitialised in a new process: only the ad manager's start makes a
         // video ready, which the free reward button waits for.
-        TimeHasCome<FreeRewardManager>("startTime");
+        ClockPassed(Get<FreeRewardManager>("FreeRewardManager"), "startTime");
         Play("wait 0.1", "click FreeRewardButton");
         Assert.True(Active("VideoWatch") && !Active("VideoCollect"));
         Assert.Contains("[ads] showing video in zone rewardedVideoZone", Output("click VideoWatch"));
@@ -575,9 +561,9 @@ public class JobTests2 : GameTest
         Assert.False(Active("RewardedVideoPanel"));
 
         // The second fairy offers a video.
-        TimeHasCome<FairyRewardsManager>("startTime");
+        ClockPassed(Get<FairyRewardsManager>("FairyRewardsManager"), "startTime");
         Play("wait 0.1");
-        TimeHasCome<FairyRewardsManager>("startTime");
+        ClockPassed(Get<FairyRewardsManager>("FairyRewardsManager"), "startTime");
         Play("wait 0.1", "click FairyButton");
         Assert.True(Active("FairyWatch") && !Active("FairyCollect"));
         Play("click FairyWatch");
