@@ -321,8 +321,7 @@ public static partial class Scenes
                 FairyReward(FairyRewardsManager.Reward.Type.GOLD, "Gold", 0),
                 FairyReward(FairyRewardsManager.Reward.Type.DOUBLE_COINS, "Double coins", 30),
                 FairyReward(FairyRewardsManager.Reward.Type.DOUBLE_DAMAGE, "Double damage", 30),
-                FairyReward(FairyRewardsManager.Reward.Type.TAP_HOLD, "Tap and hold", 30),
-                FairyReward(FairyRewardsManager.Reward.Type.REVIVE_POWERUP, "Revive", 0)
+                FairyReward(FairyRewardsManager.Reward.Type.TAP_HOLD, "Tap and hold", 30)
             };
 
             levelUpRewards = Manager<AllyLevelUpRewardsManager>();

@@ -68,7 +68,8 @@ public class AlliesBehaviour : MonoBehaviour {
     {
         get
         {
-            return damage / attackSpeed;
+            // Built from the saved DPS level, so it holds before Start has set damage.
+            return CalculateDamage() / attackSpeed;
         }
     }
 
@@ -339,12 +340,12 @@ public class AlliesBehaviour : MonoBehaviour {
 
     /// <summary>
     /// updateHp is false for DPS upgrades, so buying damage does not raise health. Health grows
-    /// from the DPS-level curve. At HP level 0 the ally heals to full; otherwise the gain is added
-    /// and clamped to totalHealth.
+    /// from the DPS-level curve. At HP level 0, at the game's start and after a death the ally
+    /// heals to full; otherwise the gain is added and clamped to totalHealth.
     /// </summary>
     private void SetAllyStatus(bool updateHp = true)
     {
-        damage = Mathf.Round(CalculateDamageToUpgrade(CurrentDPSLevel + 1) / Constants.allyDPSConstant) + 1;
+        damage = CalculateDamage();
         dps = damage / attackSpeed;
         costToUpgradeDPS = Mathf.Round(CalculateCostToUpgrade(currentDPSLevel) / Constants.allyUpgradeConstant);
         costToUpgardeHp = Mathf.Round(CalculateCostToUpgrade(CurrentHPLevel) / Constants.allyUpgradeConstant);
@@ -354,7 +355,7 @@ public class AlliesBehaviour : MonoBehaviour {
             float healthToIncrease = Mathf.Round(CalculateDamageToUpgrade(currentDPSLevel) / Constants.allyHealthConstant);
             totalHealth = totalHealth + healthToIncrease;
 
-            if (currentHPLevel == 0)
+            if (currentHPLevel == 0 || currentHealth <= 0)
             {
                 currentHealth = totalHealth;
             }
@@ -588,6 +589,11 @@ public class AlliesBehaviour : MonoBehaviour {
     private float CalculateFactorForWithinStage10(int level)
     {
         return Mathf.Log((level - 1) % Constants.factorForWithInStageModer + Constants.factorForWithInStageAdder);
+    }
+
+    private float CalculateDamage()
+    {
+        return Mathf.Round(CalculateDamageToUpgrade(CurrentDPSLevel + 1) / Constants.allyDPSConstant) + 1;
     }
 
     private float CalculateDamageToUpgrade(int level)

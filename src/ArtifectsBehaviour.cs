@@ -47,10 +47,14 @@ public class ArtifectsBehaviour : MonoBehaviour
     public Button demolishButton;
     public GameObject demolishPanel;
 
-    private void Start()
+    // Runs each time the Relics panel opens, so the labels follow the chosen language.
+    private void OnEnable()
     {
         SetUpArtifect();
+    }
 
+    private void Start()
+    {
         upgradeButton.onClick.AddListener(UpgradeArtifect);
         demolishButton.onClick.AddListener(ShowDemolishPanel);
     }
@@ -90,7 +94,8 @@ public class ArtifectsBehaviour : MonoBehaviour
     {
         get
         {
-            return currentValue;
+            // Built from the saved level, so the bonus holds before the Relics panel first opens.
+            return CurrentLevel * Mathf.Pow(baseValue, currentLevel);
         }
         set
         {

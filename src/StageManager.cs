@@ -324,6 +324,10 @@ public class StageManager : Singleton<StageManager> {
 		CurrentLevel = 0;
 		CurrentWave = 0;
 		IsBattleLeft = false;
+		isBossBattleStarted = false;
+		UIManager.Instance.ShowBossFightTimer (false);
+		UIManager.Instance.ShowLeaveBattleButton (false);
+		UIManager.Instance.ShowFightBossButton(false);
 		InitNewLevel();
 	}
 

@@ -151,6 +151,10 @@ public class UIManager : Singleton<UIManager>
 
     public void DamageUpgradeButtonCallBack()
     {
+        if (!StatsManager.Instance.CanUpgardePlayerDamage())
+        {
+            return;
+        }
         PlayerBehaviour.Instance.UpgradePlayer(StatsManager.Instance.DamageToUpgarde);
         StatsManager.Instance.UpdateDamageToUpgradeValueAndCost();
         SetMenuStatus();

@@ -249,6 +249,11 @@ public class JobTests1 : GameTest
 
         Play("tap", "wait 0.3");
         Assert.Equal(new[] { "6" }, FloatingTexts(Color.red));
+
+        // 69 pays the next 48, not the 99 after it.
+        Play("click DamageUpgradeButton", "click DamageUpgradeButton");
+        Assert.Equal(21f, Earnings);
+        Assert.Equal(4, PlayerPrefs.GetInt("player_level"));
     }
 
     [Fact]
@@ -328,8 +333,11 @@ public class JobTests1 : GameTest
         PlayerPrefs.SetInt("current_level", 21);
         PlayerPrefs.SetInt("Ally.One_is_unlocked", 1);
         PlayerPrefs.SetInt("Ally.One_level", 1);
+        PlayerPrefs.SetInt("Ally.One_current_hp_level", 1);
         PlayerPrefs.SetInt("is_heroes_button", 1);
         Restart();
+        AlliesBehaviour ally = Get<AlliesBehaviour>("Ally1");
+        Assert.Equal("HP: " + NumberValueConverter.Instance.Convert(ally.totalHealth), TextOf("Ally1HP"));
         UnityEngine.Random.InitState(9);
         for (int seconds = 0; seconds < 60 && !Active("Ally1Dead"); seconds++)
         {
@@ -357,6 +365,7 @@ public class JobTests1 : GameTest
         Assert.True(Active("Ally1Skeleton"));
         Assert.Equal(0, PlayerPrefs.GetInt("gems"));
         Assert.Equal(1, PlayerPrefs.GetInt("revive.hero_current_status"));
+        Assert.Equal("HP: " + NumberValueConverter.Instance.Convert(Get<AlliesBehaviour>("Ally1").totalHealth), TextOf("Ally1HP"));
 
         // Dead when the game closed, and the revive time passed meanwhile.
         PlayerPrefs.SetInt("Ally.One_is_dead", 1);
@@ -454,6 +463,11 @@ public class JobTests1 : GameTest
         // The next tap upgrade, 21 gold, costs 2% less.
         Play("click DamageUpgradeButton");
         Assert.Equal(21 * 0.98f, PlayerPrefs.GetFloat("cost_upgarde_damage"), 3);
+
+        // After a restart the saved levels give their bonus before the Relics panel opens.
+        Restart();
+        Play("tap", "tap", "wait 0.3");
+        Assert.Contains("11.0 K", FloatingTexts(Color.red));
     }
 
     [Fact]
@@ -528,7 +542,8 @@ public class JobTests1 : GameTest
     public void Job14_PrestigeTradesProgressForRelics()
     {
         PlayerPrefs.SetInt("current_level", 11);
-        PlayerPrefs.SetInt("current_wave", 4);
+        PlayerPrefs.SetInt("current_wave", 10);
+        PlayerPrefs.SetInt("is_battle_left", 1);
         PlayerPrefs.SetInt("prestige_reward", 12);
         PlayerPrefs.SetInt("relicks", 3);
         PlayerPrefs.SetFloat("current_earnings", 500);
@@ -539,7 +554,7 @@ public class JobTests1 : GameTest
         PlayerPrefs.SetInt("is_home_button", 1);
         Restart();
         Assert.False(Active("RelicsTab"));
-        Play("click HomeTab");
+        Play("click FightBossButton", "click HomeTab");
         Assert.True(Get<Button>("PrestigeButton").interactable);
         Play("click PrestigeButton");
         Assert.True(Active("PrestigePanel"));
@@ -561,6 +576,13 @@ public class JobTests1 : GameTest
         Assert.Equal(1, PlayerPrefs.GetInt("is_prestige_done"));
         Assert.Equal(1, PlayerPrefs.GetInt("prestige_current_status"));
         Assert.False(Get<Button>("PrestigeButton").interactable);
+
+        // The boss fight that ran ends with the prestige.
+        Assert.False(Active("BossFightTimer"));
+        Assert.False(Active("LeaveBattleButton"));
+        Play("wait 31");
+        Assert.Equal(0, PlayerPrefs.GetInt("is_battle_left"));
+        Assert.False(Active("FightBossButton"));
     }
 
     [Fact]
@@ -620,6 +642,8 @@ public class JobTests1 : GameTest
             FairyRewardsManager.Reward.Type.GOLD, FairyRewardsManager.Reward.Type.DOUBLE_COINS,
             FairyRewardsManager.Reward.Type.DOUBLE_DAMAGE, FairyRewardsManager.Reward.Type.TAP_HOLD
         };
+        // Only the rewards the game carries out are offered.
+        Assert.True(wanted.SetEquals(fairy.rewards.Select(r => r.type)));
         bool withVideo = false, withoutVideo = false;
         int fairies = 0;
         for (; fairies < 30 && (wanted.Count > 0 || !withVideo || !withoutVideo); fairies++)

@@ -152,7 +152,8 @@ public class JobTests2 : GameTest
         Relaunch(() => SaveTime("close_time", DateTime.Now.AddHours(-1)));
         Assert.True(Active("PassiveEarningsButton"));
         float away = Get<PassiveGoldEarnings>("PassiveGoldEarnings").PassiveEarnings;
-        Assert.True(away > 5);
+        // An hour at Ally One's 3 DPS kills 5400 minions of 2 HP, 4 gold each.
+        Assert.InRange(away, 21600, 21601);
 
         Play("click PassiveEarningsButton", "click PassiveCollect", "click Coin1", "click Coin2", "click Coin3", "click Coin4", "click Coin5");
         Assert.False(Active("PassiveEarningsPanel"));
@@ -169,7 +170,7 @@ public class JobTests2 : GameTest
     {
         ShowTabs("home", "relics");
         Relaunch();
-        string url = Output("click HomeTab", "click OptionsButton", "click SoundToggle", "click NotificationToggle", "click FrenchButton", "click PrivacyButton");
+        string url = Output("click RelicsTab", "click HomeTab", "click OptionsButton", "click SoundToggle", "click NotificationToggle", "click FrenchButton", "click PrivacyButton");
         Assert.Matches(@"\[url\] open https://\S*privacy", url);
         Assert.Equal("SoundToggleOff", Get<Image>("SoundToggle").sprite.name);
         Assert.Equal(0, PlayerPrefs.GetInt("is_sound"));
@@ -437,6 +438,11 @@ public class JobTests2 : GameTest
             Assert.True(Active("StatsPanel"));
             Assert.Equal("4", Get<InputField>("goldAdder").text);
             Assert.Equal("50", Get<InputField>("enemyHpMultiplier").text);
+
+            // No number: the handler's exception is printed and the game goes on.
+            Assert.Contains("[exception] FormatException", Output("type goldAdder abc", "click SaveStatsButton"));
+            Assert.True(Active("StatsPanel"));
+            Host.Errors.Clear();
             Play("type goldAdder 1000", "click SaveStatsButton");
             Assert.False(Active("StatsPanel"));
 

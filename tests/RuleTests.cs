@@ -103,31 +103,31 @@ public class RuleTests : GameTest
         Resume(("current_earnings", 1000f), ("is_heroes_button", 1), ("is_relics_button", 1), ("Coin.of.Thrift_current_level", 2));
         PastTitle();
 
-        // Level 2: damage round((ln 100 + 10)^(2/6) * ln 4) = 3, cost round(3 * ln 4 * 5) = 21.
+        // Level 2: damage round((ln 100 + 10)^(2/6) * ln 4) = 3, cost round(3 * ln 4 * 5) = 21,
+        // stored with the cost relic's -8 % (level 2) as 21 * 0.92.
         Play("click HeroesTab", "click UpgradeTapDamageButton");
         Assert.Equal(2, I("player_level"));
         Assert.Equal(3f, F("damage_upgrade"));
-        Assert.Equal(21f, F("cost_upgarde_damage"));
+        Assert.Equal(19.32f, F("cost_upgarde_damage"), 2);
         Assert.Equal(990f, F("current_earnings"));
         Assert.Equal(3f, F("player_damage"));
         Assert.Equal("+3", TextOf("PlayerUpgradeValue"));
-        Assert.Equal("21", TextOf("PlayerUpgradeCost"));
+        Assert.Equal("19", TextOf("PlayerUpgradeCost"));
         Play("click HeroesClose");
 
         // After a restart the HUD button goes on from the saved level 2 to level 3: damage
-        // round((ln 150 + 10)^0.5 * ln 5) = 6, cost round(6 * ln 5 * 5) = 48; paid 21.
+        // round((ln 150 + 10)^0.5 * ln 5) = 6, cost round(6 * ln 5 * 5) = 48 less 8 %; paid 19.32.
         Restart();
         PastTitle();
         Play("click DamageUpgradeButton");
         Assert.Equal(3, I("player_level"));
-        Assert.Equal(969f, F("current_earnings"));
+        Assert.Equal(970.68f, F("current_earnings"), 2);
         Assert.Equal(6f, F("damage_upgrade"));
-        Assert.Equal(48f, F("cost_upgarde_damage"));
-        Assert.Equal("Damage +6\nCost 48", TextOf("DamageUpgradeButtonLabel"));
+        Assert.Equal(44.16f, F("cost_upgarde_damage"), 2);
+        Assert.Equal("Damage +6\nCost 44", TextOf("DamageUpgradeButtonLabel"));
 
-        // With the cost relic at level 2 (-8 %) set up, level 4: damage 11, cost round(11 * ln 6 * 5)
-        // = 99, stored as 99 * 0.92.
-        Play("click RelicsTab", "click RelicsClose", "click DamageUpgradeButton");
+        // Level 4: damage 11, cost round(11 * ln 6 * 5) = 99, stored as 99 * 0.92.
+        Play("click DamageUpgradeButton");
         Assert.Equal(4, I("player_level"));
         Assert.Equal(11f, F("damage_upgrade"));
         Assert.Equal(91.08f, F("cost_upgarde_damage"), 2);

@@ -508,13 +508,21 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>
+        /// An exception in a click handler is printed and kept, as Unity's EventSystem logs it, and
+        /// play goes on.
+        /// </summary>
         static void Press(GameObject target)
         {
             if (target.destroyed) return;
             Button button = target.GetComponent<Button>();
             if (button != null)
             {
-                if (button.interactable && button.enabled) button.onClick.Invoke();
+                if (button.interactable && button.enabled)
+                {
+                    try { button.onClick.Invoke(); }
+                    catch (Exception e) { Fail(e); }
+                }
                 else Console.WriteLine("[input] " + target.name + " is not interactable");
             }
             else
