@@ -22,7 +22,6 @@ public class ArtifectsBehaviour : MonoBehaviour
     public float baseCost;
 
     private float valueToUpgrade;
-    private float currentValue;
     private int costToUpgrade;
     private int demolishCost = 50;
     private int currentLevel;
@@ -95,11 +94,9 @@ public class ArtifectsBehaviour : MonoBehaviour
         get
         {
             // Built from the saved level, so the bonus holds before the Relics panel first opens.
+            // Level 0 yields value 0, so a locked artifact shows +0%. Example: baseValue 2, level 3
+            // gives 3 * 8 = 24.
             return CurrentLevel * Mathf.Pow(baseValue, currentLevel);
-        }
-        set
-        {
-            currentValue = value;
         }
     }
 
@@ -111,9 +108,6 @@ public class ArtifectsBehaviour : MonoBehaviour
         // Example: baseCost 2 at level 3 gives 2^4 = 16 relics for the next level; the cast
         // truncates large results.
         costToUpgrade = (int) Mathf.Pow(baseCost, currentLevel + 1);
-        // Level 0 yields value 0, so a locked artifact shows +0%. Example: baseValue 2, level 3
-        // gives 3 * 8 = 24.
-        CurrentValue = currentLevel * Mathf.Pow(baseValue, currentLevel);
         SetUI();
     }
 
@@ -153,7 +147,7 @@ public class ArtifectsBehaviour : MonoBehaviour
         nameLabel.text = name.Replace('.', ' ');
         artifectLabel.text = artifect.ToString().Replace('_',' ');
         // Cost artifacts display as a reduction, all others as a bonus.
-        currentValueLabel.text = string.Format("{0}{1}%",artifect == Artifects.COST_TO_UPGRADE ? "-" : "+" ,Singleton<NumberValueConverter>.Instance.Convert(currentValue));
+        currentValueLabel.text = string.Format("{0}{1}%",artifect == Artifects.COST_TO_UPGRADE ? "-" : "+" ,Singleton<NumberValueConverter>.Instance.Convert(CurrentValue));
         valueToUpgradeLabel.text = string.Format("{0}{1}%", artifect == Artifects.COST_TO_UPGRADE ? "-" : "+", Singleton<NumberValueConverter>.Instance.Convert(valueToUpgrade));       
         costToUpgradeLabel.text = Singleton<NumberValueConverter>.Instance.Convert(costToUpgrade);        
         levelLabel.text = string.Format("Lvl {0}", currentLevel);

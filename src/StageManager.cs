@@ -220,11 +220,7 @@ public class StageManager : Singleton<StageManager> {
 		// InitNewLevel runs first, so every CurrentLevel check below sees the new level; beating
 		// the boss of level 4 makes the rate-us check see 5.
 		InitNewLevel();
-		IsBattleLeft = false;
-		isBossBattleStarted = false;
-		UIManager.Instance.ShowBossFightTimer (false);
-		UIManager.Instance.ShowLeaveBattleButton (false);
-		UIManager.Instance.ShowFightBossButton(false);
+		EndBossFight();
 		UIManager.Instance.ShowBossFightPanel (false, false);
 		UIManager.Instance.SetLevelImagesOnLevelComplete ();
 		AchievementsManager.Instance.OnKillBoss ();
@@ -323,12 +319,17 @@ public class StageManager : Singleton<StageManager> {
 		// Setting level 0 lets InitNewLevel raise it to 1 and reset the wave.
 		CurrentLevel = 0;
 		CurrentWave = 0;
+		EndBossFight();
+		InitNewLevel();
+	}
+
+	// Stops the boss timer and hides the fight's buttons.
+	private void EndBossFight(){
 		IsBattleLeft = false;
 		isBossBattleStarted = false;
 		UIManager.Instance.ShowBossFightTimer (false);
 		UIManager.Instance.ShowLeaveBattleButton (false);
 		UIManager.Instance.ShowFightBossButton(false);
-		InitNewLevel();
 	}
 
 	private void SetBG(){

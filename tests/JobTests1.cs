@@ -336,8 +336,7 @@ public class JobTests1 : GameTest
         PlayerPrefs.SetInt("Ally.One_current_hp_level", 1);
         PlayerPrefs.SetInt("is_heroes_button", 1);
         Restart();
-        AlliesBehaviour ally = Get<AlliesBehaviour>("Ally1");
-        Assert.Equal("HP: " + NumberValueConverter.Instance.Convert(ally.totalHealth), TextOf("Ally1HP"));
+        AssertFullHealth();
         UnityEngine.Random.InitState(9);
         for (int seconds = 0; seconds < 60 && !Active("Ally1Dead"); seconds++)
         {
@@ -365,7 +364,7 @@ public class JobTests1 : GameTest
         Assert.True(Active("Ally1Skeleton"));
         Assert.Equal(0, PlayerPrefs.GetInt("gems"));
         Assert.Equal(1, PlayerPrefs.GetInt("revive.hero_current_status"));
-        Assert.Equal("HP: " + NumberValueConverter.Instance.Convert(Get<AlliesBehaviour>("Ally1").totalHealth), TextOf("Ally1HP"));
+        AssertFullHealth();
 
         // Dead when the game closed, and the revive time passed meanwhile.
         PlayerPrefs.SetInt("Ally.One_is_dead", 1);
@@ -375,6 +374,11 @@ public class JobTests1 : GameTest
         Assert.False(Active("Ally1Dead"));
         Assert.True(Active("Ally1Skeleton"));
         Assert.Equal(0, PlayerPrefs.GetInt("Ally.One_is_dead"));
+    }
+
+    void AssertFullHealth()
+    {
+        Assert.Equal("HP: " + NumberValueConverter.Instance.Convert(Get<AlliesBehaviour>("Ally1").totalHealth), TextOf("Ally1HP"));
     }
 
     [Fact]
