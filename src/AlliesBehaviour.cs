@@ -339,9 +339,9 @@ public class AlliesBehaviour : MonoBehaviour {
     }
 
     /// <summary>
-    /// updateHp is false for DPS upgrades, so buying damage does not raise health. Health grows
-    /// from the DPS-level curve. At HP level 0, at the game's start and after a death the ally
-    /// heals to full; otherwise the gain is added and clamped to totalHealth.
+    /// updateHp is false for DPS upgrades, death and revive, so those do not raise health. Health
+    /// grows from the DPS-level curve. At HP level 0 and at the game's start the ally heals to full;
+    /// otherwise the gain is added and clamped to totalHealth. A revive heals to full.
     /// </summary>
     private void SetAllyStatus(bool updateHp = true)
     {
@@ -444,7 +444,7 @@ public class AlliesBehaviour : MonoBehaviour {
     {
         IsDead = true;
         ReviveAtTime = DateTime.Now.AddSeconds(reviveTimeInSecs);
-        SetAllyStatus();
+        SetAllyStatus(false);
     }
 
     private void UpdateUIComponents()
@@ -460,7 +460,7 @@ public class AlliesBehaviour : MonoBehaviour {
         levelProgress.text = string.Format("{0}/10", CurrentDPSLevel % 10 == 0 ? 10 : currentDPSLevel % 10);
         dpsLabel.text = string.Format("DPS: " + NumberValueConverter.Instance.Convert(dps));
         costToUpgardeDPS.text = NumberValueConverter.Instance.Convert(costToUpgradeDPS);
-        dpsToUpgarde.text = string.Format("+{0}", NumberValueConverter.Instance.Convert(((CalculateDamageToUpgrade(currentDPSLevel + 1) / Constants.allyDPSConstant) - (CalculateDamageToUpgrade(currentDPSLevel) / Constants.allyDPSConstant)) + 1));
+        dpsToUpgarde.text = string.Format("+{0}", NumberValueConverter.Instance.Convert(Mathf.Round(CalculateDamageToUpgrade(currentDPSLevel + 2) / Constants.allyDPSConstant) - Mathf.Round(CalculateDamageToUpgrade(currentDPSLevel + 1) / Constants.allyDPSConstant)));
         hpProgress.text = string.Format("{0}/10", currentHPLevel % 10 == 0 ? 10 : currentHPLevel % 10);
         hpLabel.text = string.Format("HP: " + NumberValueConverter.Instance.Convert(currentHealth));
         costToUpgardeHpLabel.text = NumberValueConverter.Instance.Convert(costToUpgardeHp);
@@ -522,7 +522,7 @@ public class AlliesBehaviour : MonoBehaviour {
     public void OnTapHero()
     {
         MenuManager.Instance.ShowPanel(heroPopup);
-        heroPopup.GetComponent<HeroPopup>().SetupPopup(descriptionImage, allyName, (CurrentDPSLevel / 10 + currentHPLevel / 10 + 1), description, weapon, ultimate, passive, IsPassiveAbilityUnlocked);
+        heroPopup.GetComponent<HeroPopup>().SetupPopup(descriptionImage, allyName, ((CurrentDPSLevel - 1) / 10 + (currentHPLevel - 1) / 10 + 1), description, weapon, ultimate, passive, IsPassiveAbilityUnlocked);
     }
 
     public void UnlockPassiveAbility()
@@ -553,14 +553,16 @@ public class AlliesBehaviour : MonoBehaviour {
     {
         StatsManager.Instance.AddGems(-1 * reviveCost);
         IsDead = false;
-        SetAllyStatus();
+        currentHealth = totalHealth;
+        SetAllyStatus(false);
         AchievementsManager.Instance.OnReviveHero();
     }
 
     private void ReviveOnTime()
     {
         IsDead = false;
-        SetAllyStatus();
+        currentHealth = totalHealth;
+        SetAllyStatus(false);
     }
     #endregion
 

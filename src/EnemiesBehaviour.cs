@@ -74,7 +74,7 @@ public class EnemiesBehaviour : MonoBehaviour {
         this.name = name;
 
         //attack rate and dmg 
-        attackRate = (10 + currentLevel + currentWave) / currentLevel;
+        attackRate = (10f + currentLevel + currentWave) / currentLevel;
         attackValue = currentLevel + currentWave;
 
         Singleton<UIManager>.Instance.UpdateEnemyHealthBar(totalHealth, health, name, 0);

@@ -102,10 +102,11 @@ public class FairyRewardsManager : Singleton<FairyRewardsManager>
         watchVideo = (rewardCounter % 2 == 0) && Advertisement.IsReady("rewardedVideoZone");
         UIManager.Instance.ShowFairyReward(true);
 
-        // A still-running previous bonus is turned off before a new one is picked, so its static
-        // flag does not stay set.
+        // A still-running previous bonus is turned off before a new one is picked, so neither its
+        // static flag nor its countdown stays set.
         if (currentReward != null)
         {
+            isTimeCalculationsEnabled = false;
             currentReward.Disable();
         }
 
@@ -187,15 +188,15 @@ public class FairyRewardsManager : Singleton<FairyRewardsManager>
 
 
         /// <summary>
-        /// Turns on the bonus effect through a static flag and shows its panel. GOLD drops a fresh
-        /// 2 to 5 times roll, separate from RewardedGold.
+        /// Turns on the bonus effect through a static flag and shows its panel. GOLD drops
+        /// RewardedGold.
         /// </summary>
         public void Setup()
         {
             switch (type)
             {
                 case Type.GOLD:
-                    float gold = StatsManager.Instance.CostToUpgardePlayerDamage * UnityEngine.Random.Range(2, 6);
+                    float gold = FairyRewardsManager.Instance.RewardedGold;
                     string text = string.Format("{0} {1}", textToShow, NumberValueConverter.Instance.Convert(gold));
                     GoldDropManager.Instance.DropGold(gold);
                     UIManager.Instance.ShowFairyRewardGameplayPanel(true, icon, text);
@@ -276,9 +277,8 @@ public class FairyRewardsManager : Singleton<FairyRewardsManager>
             switch (type)
             {
                 case Type.GOLD:
-                    // Each call makes its own random roll, so the amount shown may differ from the
-                    // gold that Setup later drops.
-                    float gold = StatsManager.Instance.CostToUpgardePlayerDamage * UnityEngine.Random.Range(2, 6);
+                    // The same RewardedGold that Setup later drops.
+                    float gold = FairyRewardsManager.Instance.RewardedGold;
                     text = string.Format("{0} {1}", textToShow, NumberValueConverter.Instance.Convert(gold));
                     break;
 

@@ -8,6 +8,7 @@ public class GoldDropManager : Singleton<GoldDropManager>
 {
     public DropGold[] goldItems;
     public DropGold[] relic;
+    Coroutine autoCollect;
 
     void Start()
     {
@@ -41,9 +42,12 @@ public class GoldDropManager : Singleton<GoldDropManager>
 
         // play a sound and auto collect (countdown start) 
         Singleton<SoundManager>.Instance.OnCollectCoins();
-        // Each drop starts its own countdown, so an older countdown can collect a newer drop
-        // early.
-        StartCoroutine(AutoCollect());
+        // Each drop restarts the countdown, so an older one does not collect a newer drop early.
+        if (autoCollect != null)
+        {
+            StopCoroutine(autoCollect);
+        }
+        autoCollect = StartCoroutine(AutoCollect());
     }
 
     IEnumerator AutoCollect()

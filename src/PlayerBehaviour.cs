@@ -99,11 +99,11 @@ public class PlayerBehaviour : Singleton<PlayerBehaviour>
 
 	public void UpgradePlayer (float valueToAdd)
 	{
-		// Reading the field here skips the PlayerPrefs reload done by the Damage getter. Example:
-		// damage 3, add 2 gives 5, and health rises by 20.
-		this.Damage = this.damage + valueToAdd;
+		// The saved damage and health are read, so an upgrade early in a session builds on them.
+		// Example: damage 3, add 2 gives 5, and health rises by 20.
+		this.Damage = this.Damage + valueToAdd;
 		this.totalHealth += valueToAdd * 10;
-		this.currentHealth += valueToAdd * 10;
+		this.currentHealth = this.CurrentHealth + valueToAdd * 10;
 		// Clamp so current health never exceeds the raised total.
 		this.CurrentHealth = this.currentHealth > this.totalHealth ? this.totalHealth : this.currentHealth;
 	}
@@ -158,7 +158,7 @@ public class PlayerBehaviour : Singleton<PlayerBehaviour>
 
 	private void DoDamage (GameObject effect)
 	{
-		Singleton<GameManager>.Instance.DoDamage (this.damage, true);
+		Singleton<GameManager>.Instance.DoDamage (this.Damage, true);
 		Destroy (effect);
 	}
 

@@ -113,6 +113,8 @@ public class PowerUpsBehaviour : MonoBehaviour
 
 	private void OnClickPowerButton ()
 	{
+		// The cooldown is stored at the press, so Update disables the button before a second press.
+		ResetAtTime = DateTime.Now.AddSeconds (timeToResetInSeconds);
 		// Half-speed time stretches the one-second effect; DisableEffect restores 1.
 		Time.timeScale = 0.5f;
 		bg.SetActive (true);
@@ -130,7 +132,6 @@ public class PowerUpsBehaviour : MonoBehaviour
 		isPowerUpUsed = true;
 		GameObject effect = Instantiate (particleEffect);
 		Singleton<GameManager>.Instance.DoDamage (ally.damage * damageValue, false);
-		ResetAtTime = DateTime.Now.AddSeconds (timeToResetInSeconds);
 		SetButtonStatus ();
 		Singleton<SoundManager>.Instance.PlayClipOnTapSource (soundEffect);
 		UniversalAnalytics.LogEvent ("Gameplay", "Active Ability Clicks", ally.allyName + " Clicks");

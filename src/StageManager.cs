@@ -308,9 +308,10 @@ public class StageManager : Singleton<StageManager> {
 		}
 	}
 
+	// A pause saves a running fight as left, as a quit does; the resume takes it up again.
 	private void OnApplicationPause(bool isPause){
-		if(isPause && isBossBattleStarted){
-			IsBattleLeft = true;
+		if(isBossBattleStarted){
+			IsBattleLeft = isPause;
 		}
 	}
 

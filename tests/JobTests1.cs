@@ -177,6 +177,11 @@ public class JobTests1 : GameTest
         Assert.False(Active("BossFightTimer"));
         Assert.True(Active("FightBossButton"));
 
+        // After a pause and resume the fight goes on, and its timer still ends it.
+        Play("click FightBossButton", "pause", "resume", "wait 30.5");
+        Assert.False(Active("BossFightTimer"));
+        Assert.True(Active("FightBossButton"));
+
         // Quitting during the fight saves it as left.
         Play("click FightBossButton");
         Restart();
@@ -232,6 +237,7 @@ public class JobTests1 : GameTest
         Assert.Equal("+2", TextOf("PlayerUpgradeValue"));
 
         Play("click UpgradeTapDamageButton");
+        Assert.Equal(120f, PlayerPrefs.GetFloat("player_current_health")); // 100 and 10 per damage point
         Assert.Equal("DMG: 3", TextOf("PlayerTapDamage"));
         Assert.Equal("21", TextOf("PlayerUpgradeCost"));
         Assert.Equal("+3", TextOf("PlayerUpgradeValue"));
@@ -336,13 +342,15 @@ public class JobTests1 : GameTest
         PlayerPrefs.SetInt("Ally.One_current_hp_level", 1);
         PlayerPrefs.SetInt("is_heroes_button", 1);
         Restart();
-        AssertFullHealth();
+        float full = Get<AlliesBehaviour>("Ally1").totalHealth;
+        AssertFullHealth(full);
         UnityEngine.Random.InitState(9);
         for (int seconds = 0; seconds < 60 && !Active("Ally1Dead"); seconds++)
         {
             Play("wait 1");
         }
         Assert.True(Active("Ally1Dead"), "the monster never killed the hero");
+        Assert.Equal(full, Get<AlliesBehaviour>("Ally1").totalHealth);
         Assert.False(Active("Ally1Skeleton"));
         Assert.Equal(1, PlayerPrefs.GetInt("Ally.One_is_dead"));
         Assert.Matches("^00:01:[34][0-9]$", Get<TextMesh>("Ally1DeadTimer").text);
@@ -364,7 +372,7 @@ public class JobTests1 : GameTest
         Assert.True(Active("Ally1Skeleton"));
         Assert.Equal(0, PlayerPrefs.GetInt("gems"));
         Assert.Equal(1, PlayerPrefs.GetInt("revive.hero_current_status"));
-        AssertFullHealth();
+        AssertFullHealth(full);
 
         // Dead when the game closed, and the revive time passed meanwhile.
         PlayerPrefs.SetInt("Ally.One_is_dead", 1);
@@ -376,9 +384,10 @@ public class JobTests1 : GameTest
         Assert.Equal(0, PlayerPrefs.GetInt("Ally.One_is_dead"));
     }
 
-    void AssertFullHealth()
+    void AssertFullHealth(float full)
     {
-        Assert.Equal("HP: " + NumberValueConverter.Instance.Convert(Get<AlliesBehaviour>("Ally1").totalHealth), TextOf("Ally1HP"));
+        Assert.Equal(full, Get<AlliesBehaviour>("Ally1").totalHealth);
+        Assert.Equal("HP: " + NumberValueConverter.Instance.Convert(full), TextOf("Ally1HP"));
     }
 
     [Fact]
@@ -393,12 +402,12 @@ public class JobTests1 : GameTest
         Assert.False(Active("Ally1PowerUpTimer"));
         Assert.Equal(new Vector3(-280, -250, 0), Get("Ally1PowerUp").transform.localPosition);
 
-        Play("click Ally1PowerUp");
+        Play("click Ally1PowerUp", "click Ally1PowerUp");
         Assert.Equal(0.5f, Time.timeScale);
         Assert.True(Active("PowerUpOverlay"));
         Assert.True(Active("Ally1PowerUpEffect"));
         Play("wait 2");
-        Assert.Contains("150", FloatingTexts(Color.red));
+        Assert.Single(FloatingTexts(Color.red), "150");
         Assert.True(Host.Find("Ally1PowerUpBlast(Clone)") != null);
         Assert.False(Get<Button>("Ally1PowerUp").interactable);
         Assert.True(Active("Ally1PowerUpCooldown"));
@@ -685,6 +694,31 @@ public class JobTests1 : GameTest
         }
         Assert.Empty(wanted);
         Assert.Equal(fairies, PlayerPrefs.GetInt("fairy.rewards_current_status"));
+
+        // The gold a fairy's video dialog offers is the gold it drops.
+        FairyRewardsManager.Reward[] all = fairy.rewards;
+        fairy.rewards = all.Where(r => r.type == FairyRewardsManager.Reward.Type.GOLD).ToArray();
+        UnityEngine.Random.InitState(1);
+        do
+        {
+            ClockPassed(fairy, "startTime");
+            Play("wait 0.1");
+        } while (!fairy.WatchVideo);
+        Play("click FairyButton", "click FairyWatch");
+        string offered = TextOf("FairyRewardLabel");
+        Play("click FairyCollect", "wait 0.1");
+        Assert.Equal(offered, TextOf("FairyRewardStatusText"));
+
+        // A fairy that comes while a collected bonus still counts down ends that bonus.
+        fairy.rewards = all.Where(r => r.isTimeConstraint()).ToArray();
+        ClockPassed(fairy, "startTime");
+        Play("wait 0.1", "click FairyButton", "click FairyWatch", "click FairyCollect", "wait 0.1");
+        Assert.True(Active("FairyRewardStatus"));
+        ClockPassed(fairy, "startTime");
+        Play("wait 0.1");
+        Assert.True(Active("FairyButton"));
+        Assert.False(Active("FairyRewardStatus"));
+        Assert.False(StatsManager.isDoubleCoins || GameManager.isDoubleDamage || PlayerBehaviour.isTapAndHold);
         Assert.InRange(TimeUntil(fairy, "startTime").TotalMinutes, 2.9, 3);
     }
 
@@ -696,6 +730,7 @@ public class JobTests1 : GameTest
         {
             case FairyRewardsManager.Reward.Type.GOLD:
                 Assert.Matches("^Gold [2-5]0$", status);
+                Assert.Equal("Gold " + fairy.RewardedGold, status);
                 Assert.True(Active("Coin1"));
                 break;
             case FairyRewardsManager.Reward.Type.DOUBLE_COINS:

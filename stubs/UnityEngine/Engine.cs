@@ -224,10 +224,12 @@ namespace UnityEngine
     public class Coroutine
     {
         readonly Func<bool> done;
+        internal readonly Action stop;
 
-        internal Coroutine(Func<bool> done)
+        internal Coroutine(Func<bool> done, Action stop)
         {
             this.done = done;
+            this.stop = stop;
         }
 
         internal bool IsDone()

@@ -596,7 +596,7 @@ namespace UnityEngine
             Routine r = new Routine { owner = owner, body = body };
             Advance(r);
             if (!r.done) routines.Add(r);
-            return new Coroutine(() => r.done);
+            return new Coroutine(() => r.done, () => { r.done = true; routines.Remove(r); });
         }
 
         internal static void StopCoroutines(MonoBehaviour owner)

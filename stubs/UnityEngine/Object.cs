@@ -364,6 +364,11 @@ namespace UnityEngine
             return Host.StartCoroutine(this, routine);
         }
 
+        public void StopCoroutine(Coroutine routine)
+        {
+            routine.stop();
+        }
+
         public void StopAllCoroutines()
         {
             Host.StopCoroutines(this);
