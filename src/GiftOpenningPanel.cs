@@ -25,6 +25,7 @@ public class GiftOpenningPanel : MonoBehaviour {
 
     int noOfItemsInGift = 1;
     bool isEpic;
+    bool isOpened;
 
 
 
@@ -77,12 +78,19 @@ public class GiftOpenningPanel : MonoBehaviour {
         iTween.MoveTo(giftEpic, iTween.Hash("y", 100, "time", 0, "islocal", true));
         giftEpic.GetComponent<SpriteAnimator>().enabled = false;
         noOfItemsShown = 0;
+        isOpened = false;
 
         MenuManager.Instance.ShowPanel(this.gameObject, false);
     }
 
     void OpenGift()
     {        
+        // The gift opens once; after that a tap on it shows the next item.
+        if (isOpened)
+        {
+            return;
+        }
+        isOpened = true;
         // Both gift sprites are animated even though only one is active, so the item can advance
         // once for each.
         iTween.MoveTo(gift, iTween.Hash("y", -310, "time", 1, "islocal", true, "oncomplete", "GiftOpenAnimation", "oncompletetarget", gameObject));

@@ -181,6 +181,8 @@ public class LeaderboardManager : Singleton<LeaderboardManager>
 
     public void OnLogOut()
     {
+        IsLoggedIn = false;
+        IsLoggedIn2 = false;
         #if UNITY_EDITOR
         #else
         ((PlayGamesPlatform)Social.Active).SignOut();

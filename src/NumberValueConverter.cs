@@ -66,8 +66,8 @@ public class NumberValueConverter : Singleton<NumberValueConverter>
 
             // convert amount to the maximum unit
             returnString = (amount / maxUnit.amount).ToString("f2").Substring(0, 4);
-            // A trailing dot is dropped, so "123." becomes "123 K".
-            returnString = (returnString[3] == '.' ? returnString.Substring(0, 3) : returnString) + " " + maxUnit.unit;
+            // A trailing decimal separator is dropped, so "123." (or "123," in French) becomes "123 K".
+            returnString = (!char.IsDigit(returnString[3]) ? returnString.Substring(0, 3) : returnString) + " " + maxUnit.unit;
         }
 
         return returnString;

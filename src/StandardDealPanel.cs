@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// Reward gift panel: the first tap opens the gift and grants gold, the second closes it.
+/// Reward gift panel: the first tap opens the gift and grants gold, a tap once it is open closes it.
 /// </summary>
 public class StandardDealPanel : MonoBehaviour {
 	public GameObject gift;
@@ -30,7 +30,7 @@ public class StandardDealPanel : MonoBehaviour {
 			tapCount++;
 			if(tapCount == 1)
 				OpenGift();
-			else
+			else if(item.activeSelf)
 				Close();
 		}
 	}

@@ -136,7 +136,7 @@ public class TransitionAlpha : BaseTween
                     completeAction.RemoveAllListeners();
                     break;
                 case TweenType.Loop:
-                    t_ = 0;
+                    t_ = dir_ == 1 ? 0 : currentParam_.duration;
                     temp_ = target;
                     // Loop jumps back to its start value at once, instead of easing back.
                     temp_.a = (dir_ == 1) ? from : to;

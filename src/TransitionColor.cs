@@ -123,7 +123,7 @@ public class TransitionColor : BaseTween
                     completeAction.RemoveAllListeners();
                     break;
                 case TweenType.Loop:
-                    t_ = 0;
+                    t_ = dir_ == 1 ? 0 : currentParam_.duration;
                     // Loop resets to the start colour straight away; there is no delay between
                     // cycles here.
                     target = (dir_ == 1) ? from : to;

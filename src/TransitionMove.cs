@@ -75,20 +75,20 @@ public class TransitionMove : BaseTween
             {
                 case TweenType.Once:
                     isRunning_ = false;
-                    // Only the Once branch swallows listener exceptions, and the listeners may
-                    // stay attached if one throws.
+                    // Only the Once branch swallows listener exceptions; the listeners are removed
+                    // even if one throws.
                     try
                     {
 						completeAction.Invoke();
-                    	completeAction.RemoveAllListeners();
 					}
 					catch(Exception)
 					{
 						//Do Nothing
 					}
+                    completeAction.RemoveAllListeners();
                     break;
                 case TweenType.Loop:
-                    t_ = 0;
+                    t_ = dir_ == 1 ? 0 : currentParam_.duration;
                     // Loop restarts at once from the start point, with no delay option.
                     rectTransform_.anchoredPosition = (dir_ == 1) ? from : to;
                     completeAction.Invoke();

@@ -79,7 +79,7 @@ public class TransitionRotate : BaseTween
                     completeAction.RemoveAllListeners();
                     break;
                 case TweenType.Loop:
-                    t_ = 0;
+                    t_ = dir_ == 1 ? 0 : currentParam_.duration;
                     // Loop jumps back to the start angle before the next cycle.
                     transform_.eulerAngles = (dir_ == 1) ? Vector3.forward * from : Vector3.forward * to;
                     completeAction.Invoke();

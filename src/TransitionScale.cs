@@ -80,7 +80,7 @@ public class TransitionScale : BaseTween
                     completeAction.RemoveAllListeners();
                     break;
                 case TweenType.Loop:
-                    t_ = 0;
+                    t_ = dir_ == 1 ? 0 : currentParam_.duration;
                     // Loop restarts at once from the start scale, with no delay between cycles.
                     transform_.localScale = (dir_ == 1) ? from : to;
                     completeAction.Invoke();

@@ -15,6 +15,7 @@ public class UnityVideoAds : BaseAdNetwork
 
     public const eAdsNetwork adNetwork = eAdsNetwork.UNITYADS;
     public string androidID, iOSID;
+    private ShowOptions options;
 
     void Start()
 	{
@@ -35,7 +36,7 @@ public class UnityVideoAds : BaseAdNetwork
 #endif
         Advertisement.Initialize(appKey, false);
         StartCoroutine(ShowAdWhenReady());
-        ShowOptions options = new ShowOptions();
+        options = new ShowOptions();
         options.resultCallback = AdCallbackhandler;
 
         switch (configuration.adType)
@@ -73,14 +74,14 @@ public class UnityVideoAds : BaseAdNetwork
             case eAdsType.INTERSTITIAL:
                 {
                     AdsManager.LogDebug(AD_TAG + "ShowAd Interstitial");
-                    Advertisement.Show();
+                    Advertisement.Show(null, options);
                     StartCoroutine(ShowAdWhenReady());
                     break;
                 }
             case eAdsType.VIDEO:
                 {
                     AdsManager.LogDebug(AD_TAG + "ShowAd Video");
-                    Advertisement.Show();
+                    Advertisement.Show(null, options);
                     StartCoroutine(ShowAdWhenReady());
                     break;
                 }

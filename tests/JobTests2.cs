@@ -100,8 +100,9 @@ public class JobTests2 : GameTest
         Play("click StoreTab");
         Assert.Equal("FREE", TextOf("Deal1Label"));
         Assert.False(Get<Button>("Deal2Button").interactable);
-        // The free deal's gift holds half the tap damage upgrade cost (10).
-        Play("click Deal1Button", "tap", "wait 1.1");
+        // The free deal's gift holds half the tap damage upgrade cost (10); a second tap while it
+        // opens does not close it.
+        Play("click Deal1Button", "tap", "tap", "wait 1.1");
         Assert.Equal("5", TextOf("DealGoldLabel"));
         Play("tap");
         Assert.False(Active("StandardDealPanel"));
@@ -127,10 +128,12 @@ public class JobTests2 : GameTest
         Play("tap", "wait 1.1");
         Assert.Equal("Gold", TextOf("GiftName"));
         Assert.Equal("10", TextOf("GiftDescription"));
-        Play("tap", "wait 1.1");
+        // Once open, a tap on the gift shows the next item, and a tap elsewhere does nothing.
+        Play("tap", "click GiftBox", "wait 1.1");
         Assert.StartsWith("Ally ", TextOf("GiftName"));
         Assert.Equal("Passive", TextOf("GiftDescription"));
-        Play("tap", "wait 1.1");
+        Assert.True(Active("GiftOpeningPanel"));
+        Play("click GiftBox");
         Assert.False(Active("GiftOpeningPanel"));
 
         Play("click Deal3Button", "tap", "wait 1.1");
@@ -382,6 +385,7 @@ public class JobTests2 : GameTest
         Assert.Contains("[play-games] signed in as Player", Output(() => Relaunch()));
         Assert.Contains("[play-games] signed out", Output("click HomeTab", "click LogOutButton"));
         Assert.False(Social.localUser.authenticated);
+        Assert.DoesNotContain("signed in", Output(() => Relaunch()));
     }
 
     // ------------------------------------------------------------------------------------------

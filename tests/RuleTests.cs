@@ -282,12 +282,15 @@ public class RuleTests : GameTest
                 Host.Frame();
                 Look();
             }
+            if (click == 0)
+            {
+                Assert.Equal(gold + 20f, F("current_earnings"), 3); // before coins of the allies' kills come in
+            }
         }
 
         Assert.False(Active("GiftOpeningPanel"));
         Assert.Equal(4, items.Count);
         Assert.Equal("Gold: 20", items[0]); // twice the upgrade cost of 10
-        Assert.Equal(gold + 20f, F("current_earnings"), 3);
         string[] names = { "Ally One", "Ally Two", "Ally Three" };
         for (int i = 1; i < 4; i++)
         {
@@ -426,12 +429,13 @@ public class RuleTests : GameTest
         }
         Transform once = Tween("TapDamageLabel", TweenType.Once).transform;
         Transform loop = Tween("DPSLabel", TweenType.Loop).transform;
+        Tween("EarningsLabel", TweenType.Loop).playReverse(); // ends once a second too
         Play("wait 0.5");
         Assert.InRange(once.localScale.x, 1.45f, 1.55f);
         Play("wait 0.6");
         Assert.Equal(2 * Vector3.one, once.localScale); // ends on its end value
         Assert.InRange(loop.localScale.x, 1f, 1.15f);   // started again from the start
-        Assert.Equal(2, done);
+        Assert.Equal(3, done);
         Play("wait 0.8");
         Assert.Equal(2 * Vector3.one, once.localScale);
         Assert.InRange(loop.localScale.x, 1.8f, 1.95f);

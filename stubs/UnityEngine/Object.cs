@@ -260,6 +260,11 @@ namespace UnityEngine
         public T AddComponent<T>() where T : Component, new()
         {
             T c = new T();
+            // As Unity's serializer does, a new component's public UnityEvent fields hold an empty event.
+            foreach (System.Reflection.FieldInfo f in c.GetType().GetFields())
+            {
+                if (f.FieldType == typeof(Events.UnityEvent) && f.GetValue(c) == null) f.SetValue(c, new Events.UnityEvent());
+            }
             AddRaw(c);
             if (inScene) Host.Added(c);
             return c;
