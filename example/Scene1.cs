@@ -219,7 +219,6 @@ public static partial class Scenes
             spin.duration = 2;
             spin.type = TweenType.Loop;
             spin.oneTime = false;
-            spin.completeAction = new UnityEvent();
             return go;
         }
 
@@ -231,7 +230,6 @@ public static partial class Scenes
             tint.duration = 1;
             tint.type = TweenType.Once;
             tint.oneTime = false;
-            tint.completeAction = new UnityEvent();
         }
 
         GameObject GiftBox(string name, GameObject parent)
@@ -471,7 +469,6 @@ public static partial class Scenes
             move.oneTime = true;
             move.type = TweenType.Once;
             move.easing = EaseType.EaseOutQuad;
-            move.completeAction = new UnityEvent();
             move.completeAction.AddPersistentListener(done.DestoryOnComplete);
             ui.currentEarningLabel = label;
         }
@@ -504,7 +501,6 @@ public static partial class Scenes
             pulse.duration = 0.5f;
             pulse.type = TweenType.PingPong;
             pulse.oneTime = false;
-            pulse.completeAction = new UnityEvent();
             ui.fairyReward = fairyButton.gameObject;
 
             GameObject levels = Obj("LevelProgress", hud, true, 0, 560);
@@ -1002,7 +998,6 @@ public static partial class Scenes
             blink.type = TweenType.PingPong;
             blink.oneTime = false;
             blink.runOnStart = true;
-            blink.completeAction = new UnityEvent();
         }
     }
 }

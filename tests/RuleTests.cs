@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using UnityEngine;
-using UnityEngine.Events;
 using Xunit;
 
 /// <summary>
@@ -423,7 +422,6 @@ public class RuleTests : GameTest
             t.to = 2 * Vector3.one;
             t.type = type;
             t.oneTime = false;
-            t.completeAction = new UnityEvent();
             t.completeAction.AddListener(() => done++);
             return t;
         }
