@@ -192,6 +192,7 @@ public class TransitionAlpha : BaseTween
         }
         else
         {
+            isRunning_ = false;
             Invoke("delayStart", currentParam_.delay);
         }
     }

@@ -161,6 +161,7 @@ public class TransitionColor : BaseTween
         }
         else
         {
+            isRunning_ = false;
             Invoke("delayStart", currentParam_.delay);
         }
     }

@@ -127,6 +127,7 @@ public class TransitionMove : BaseTween
         }
         else
         {
+            isRunning_ = false;
             Invoke("delayStart", currentParam_.delay);
         }
     }

@@ -116,6 +116,7 @@ public class TransitionScale : BaseTween
         }
         else
         {
+            isRunning_ = false;
             Invoke("delayStart", currentParam_.delay);
         }
     }
