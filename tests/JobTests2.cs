@@ -17,17 +17,13 @@ public class JobTests2 : GameTest
     // Helpers
 
     /// <summary>
-    /// A new start of the program: quit (PlayerPrefs saved), then start again. meanwhile runs while
-    /// the program is closed (e.g. time passing).
+    /// Restart with meanwhile run while the program is closed (e.g. time passing).
     /// </summary>
-    void Relaunch(Action meanwhile = null)
+    void Relaunch(Action meanwhile)
     {
         Host.Quit();
-        if (meanwhile != null)
-        {
-            meanwhile();
-            PlayerPrefs.Save();
-        }
+        meanwhile();
+        PlayerPrefs.Save();
         Start();
     }
 
@@ -96,7 +92,7 @@ public class JobTests2 : GameTest
     public void StoreFreeDealEvery30MinutesGemDealsOpenGiftsAndPacksReachBillingUnpaid()
     {
         ShowTabs("gift");
-        Relaunch();
+        Restart();
         Play("click StoreTab");
         Assert.Equal("FREE", TextOf("Deal1Label"));
         Assert.False(Get<Button>("Deal2Button").interactable);
@@ -172,7 +168,7 @@ public class JobTests2 : GameTest
     public void OptionsSwitchSoundNotificationsAndLanguageOpenPrivacyAndGoBack()
     {
         ShowTabs("home", "relics");
-        Relaunch();
+        Restart();
         string url = Output("click RelicsTab", "click HomeTab", "click OptionsButton", "click SoundToggle", "click NotificationToggle", "click FrenchButton", "click PrivacyButton");
         Assert.Matches(@"\[url\] open https://\S*privacy", url);
         Assert.Equal("SoundToggleOff", Get<Image>("SoundToggle").sprite.name);
@@ -185,7 +181,7 @@ public class JobTests2 : GameTest
         Assert.Equal("Débloquer", TextOf("SwordOfPowerStatus"));
         Assert.DoesNotContain("CreateNotification", Output("pause"));
 
-        Relaunch();
+        Restart();
         Assert.True(AudioListener.pause);
         Play("click HomeTab", "click OptionsButton");
         Assert.Equal("NotificationToggleOff", Get<Image>("NotificationToggle").sprite.name);
@@ -207,13 +203,13 @@ public class JobTests2 : GameTest
         {
             Assert.Contains(", " + seconds + ")", paused);
         }
-        Assert.Equal(4, Count(Output(() => Relaunch()), "CreateNotification("));
+        Assert.Equal(4, Count(Output(() => Restart()), "CreateNotification("));
 
         string demo = Output("click Create Local Notification");
         Assert.Contains("CreateNotification(Hello Sam, This is a Test, Congrats! You are viewing Test Notification, 10)", demo);
 
         PlayerPrefs.SetInt("is_notifications", 0);
-        Assert.DoesNotContain("CreateNotification", Output(() => { Relaunch(); Play("pause"); }));
+        Assert.DoesNotContain("CreateNotification", Output(() => { Restart(); Play("pause"); }));
     }
 
     // ------------------------------------------------------------------------------------------
@@ -225,7 +221,7 @@ public class JobTests2 : GameTest
         PlayerPrefs.SetInt("current_level", 4);
         PlayerPrefs.SetInt("current_wave", 10);
         PlayerPrefs.SetFloat("player_damage", 1e30f);
-        Relaunch();
+        Restart();
         KillWaveTenMinionAndBoss();
         Assert.Equal("Level : 5\nWave : 1/10", TextOf("StageStats"));
         Assert.True(Active("RateUsPanel"));
@@ -235,7 +231,7 @@ public class JobTests2 : GameTest
 
         PlayerPrefs.SetInt("current_level", 9);
         PlayerPrefs.SetInt("current_wave", 10);
-        Relaunch();
+        Restart();
         KillWaveTenMinionAndBoss();
         Assert.Equal("Level : 10\nWave : 1/10", TextOf("StageStats"));
         Assert.False(Active("RateUsPanel"));
@@ -265,7 +261,7 @@ public class JobTests2 : GameTest
     public void MenusSwitchTabsAndBackEscapeOrATapOutsideCloseTheTopPanel()
     {
         ShowTabs("home", "heroes", "relics", "gift");
-        Relaunch();
+        Restart();
         Play("click HeroesTab");
         Assert.True(Active("HeroesPanel"));
         Assert.True(Get<Image>("HeroesTabActive").enabled);
@@ -304,7 +300,7 @@ public class JobTests2 : GameTest
         PlayerPrefs.SetInt("is_tap_tutorial", 1);
         PlayerPrefs.SetFloat("current_earnings", 100);
         PlayerPrefs.SetInt("tap.count_current_status", 11);
-        Relaunch();
+        Restart();
         Assert.Equal("Upgrade tap damage", TextOf("TutorialText"));
         Assert.True(Active("HeroesTabArrow"));
         Play("click HeroesTab");
@@ -328,7 +324,7 @@ public class JobTests2 : GameTest
         PlayerPrefs.SetInt("current_level", 2);
         PlayerPrefs.SetInt("current_wave", 10);
         PlayerPrefs.SetFloat("player_damage", 1e30f);
-        Relaunch();
+        Restart();
         KillWaveTenMinionAndBoss();
         Assert.Equal("Open free gift", TextOf("TutorialText"));
         Assert.True(Active("StoreTabArrow"));
@@ -351,7 +347,7 @@ public class JobTests2 : GameTest
         PlayerPrefs.SetInt("current_level", 2);
         PlayerPrefs.SetInt("current_wave", 10);
         PlayerPrefs.SetFloat("player_damage", 1e30f);
-        Relaunch();
+        Restart();
         Assert.True(Active("HeroesTab"));
         Assert.False(Active("HomeTab"));
         KillWaveTenMinionAndBoss();
@@ -359,12 +355,12 @@ public class JobTests2 : GameTest
 
         PlayerPrefs.SetInt("is_unlock_ally", 1);
         PlayerPrefs.SetInt("current_level", 11);
-        Relaunch();
+        Restart();
         Assert.True(Active("HeroesTab") && Active("StoreTab") && Active("HomeTab"));
         Assert.False(Active("RelicsTab"));
         Play("click HomeTab", "click PrestigeButton", "click PrestigeConfirm");
         Assert.True(Active("RelicsTab"));
-        Relaunch();
+        Restart();
         Assert.True(Active("RelicsTab"));
     }
 
@@ -376,16 +372,16 @@ public class JobTests2 : GameTest
     {
         ShowTabs("home");
         PlayerPrefs.SetInt("tap.count_current_status", 11);
-        Relaunch();
+        Restart();
         Assert.Contains("[play-games] signed in as Player", Output("click HomeTab", "click LeaderboardButton"));
         string board = Output("click AchievementsButton", "click TapCountCollect", "click AchievementsClose", "click LeaderboardButton");
         Assert.Contains("[play-games] score 5 reported to YOUR_LEADERBOARD_ID", board);
         Assert.Contains("[play-games] leaderboard YOUR_LEADERBOARD_ID: Player 5", board);
 
-        Assert.Contains("[play-games] signed in as Player", Output(() => Relaunch()));
+        Assert.Contains("[play-games] signed in as Player", Output(() => Restart()));
         Assert.Contains("[play-games] signed out", Output("click HomeTab", "click LogOutButton"));
         Assert.False(Social.localUser.authenticated);
-        Assert.DoesNotContain("signed in", Output(() => Relaunch()));
+        Assert.DoesNotContain("signed in", Output(() => Restart()));
     }
 
     // ------------------------------------------------------------------------------------------
@@ -396,7 +392,7 @@ public class JobTests2 : GameTest
     {
         ShowTabs("home");
         PlayerPrefs.SetInt("is_tap_tutorial", 1);
-        Relaunch();
+        Restart();
         Play("click HomeTab", "click LeaderboardButton"); // the sign-in creates the player's record
         Assert.Equal("Player", Assert.Single(CloudRecords()).GetProperty("username").GetString());
 
@@ -424,7 +420,7 @@ public class JobTests2 : GameTest
         Assert.NotEqual("0", left[1]);
         Assert.Equal("3", left[2]);
 
-        Relaunch();
+        Restart();
         Assert.Equal(left, new[] { TextOf("StageStats"), TextOf("EarningsLabel"), TextOf("TapDamageLabel") });
         Assert.True(Active("HeroesTab") && Active("Enemy"));
     }
@@ -467,7 +463,7 @@ public class JobTests2 : GameTest
     [Fact]
     public void SoundsAndMusicPlayAndAreMutedWithSoundOff()
     {
-        Assert.Contains("[audio] MusicSource plays music music1\n", Output(() => Relaunch()).Replace("\r", ""));
+        Assert.Contains("[audio] MusicSource plays music music1\n", Output(() => Restart()).Replace("\r", ""));
         string sounds = Output("tap", "tap", "tap", "wait 1", "click TuningButton");
         Assert.Contains("[audio] TapSource plays tapHit", sounds);
         Assert.Contains("[audio] EnemySource plays enemyDead", sounds);
@@ -475,7 +471,7 @@ public class JobTests2 : GameTest
         Assert.Contains("[audio] EffectsSource plays buttonTap", sounds);
 
         PlayerPrefs.SetInt("is_sound", 0);
-        string muted = Output(() => { Relaunch(); Play("tap", "tap"); });
+        string muted = Output(() => { Restart(); Play("tap", "tap"); });
         Assert.Contains("[audio] MusicSource plays music music1 (muted)", muted);
         Assert.Matches(@"\[audio\] TapSource plays tapHit\d \(muted\)", muted);
         Assert.DoesNotMatch(@"\[audio\].*[^)]\r?\n", muted);
@@ -491,7 +487,7 @@ public class JobTests2 : GameTest
         PlayerPrefs.SetFloat("player_damage", 12.6f);
         PlayerPrefs.SetFloat("damage_upgrade", 123456);
         PlayerPrefs.SetFloat("cost_upgarde_damage", 5e37f);
-        Relaunch();
+        Restart();
         Assert.Equal("1.23 M", TextOf("EarningsLabel"));
         Assert.Equal("13", TextOf("TapDamageLabel"));
         Assert.Equal("Damage +123 K\nCost 50.0 HH", TextOf("DamageUpgradeButtonLabel"));
@@ -506,7 +502,7 @@ public class JobTests2 : GameTest
         UnityEngine.Random.InitState(33);
         ShowTabs("heroes", "gift");
         PlayerPrefs.SetInt("tap.count_current_status", 11);
-        Relaunch();
+        Restart();
         // TransitionColor: the achievement banner's text tints from yellow to white.
         Play("wait 0.5");
         Assert.InRange(Get<Text>("AchievementBannerText").color.b, 0.1f, 0.9f);
