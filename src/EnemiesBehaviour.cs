@@ -119,7 +119,7 @@ public class EnemiesBehaviour : MonoBehaviour {
     {
         // Example: level 1, wave 1 gives n = 1, (ln 50 + 50)^0.1 * ln 3, about 1.49 * 1.10, which
         // rounds to 2.
-        return Mathf.Round((Mathf.Pow(Mathf.Log(((currentLevel - 1) * 10 + currentWave) * Constants.enemyHealthMultiplier) + Constants.enemyHealthAdded, ((currentLevel - 1) * 10 + currentWave) / Constants.enemyHealthDivider) * CalculateFactorForWithinStage10(currentWave)));
+        return Mathf.Round((Mathf.Pow(Mathf.Log(((currentLevel - 1) * Constants.noOfWavesInALevel + currentWave) * Constants.enemyHealthMultiplier) + Constants.enemyHealthAdded, ((currentLevel - 1) * Constants.noOfWavesInALevel + currentWave) / Constants.enemyHealthDivider) * CalculateFactorForWithinStage10(currentWave)));
     }
 
     

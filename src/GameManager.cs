@@ -158,7 +158,7 @@ public class GameManager : Singleton<GameManager>
 
         // This is checked every frame until the tutorial manager marks the prestige tutorial as
         // shown.
-        if(StageManager.Instance.CurrentLevel > 10 && !TutorialManager.Instance.IsPrestigeTutorialShown)
+        if(StageManager.Instance.CurrentLevel > Constants.prestigeLevel && !TutorialManager.Instance.IsPrestigeTutorialShown)
         {
             TutorialManager.Instance.SwitchState(TutorialManager.TutorialState.PRESTIGE);
         }

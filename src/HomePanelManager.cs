@@ -22,7 +22,7 @@ public class HomePanelManager : MonoBehaviour
     void Update()
     {
         // gives the player a choice to prestige if stage is greater than 10
-        prestigeButton.interactable = Singleton<StageManager>.Instance.CurrentLevel > 10;
+        prestigeButton.interactable = Singleton<StageManager>.Instance.CurrentLevel > Constants.prestigeLevel;
 
         gemsLabel.text = Singleton<NumberValueConverter>.Instance.Convert(Singleton<StatsManager>.Instance.Gems);
     }

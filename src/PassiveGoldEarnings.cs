@@ -80,7 +80,7 @@ public class PassiveGoldEarnings : MonoBehaviour
     private float CalulateCurrentLevelHealth()
     {
         // Stage and wave combine into one index, e.g. level 3 wave 4 gives (3-1)*10+4 = 24.
-        return (Mathf.Round(Mathf.Pow(Mathf.Log(((Singleton<StageManager>.Instance.CurrentLevel - 1) * 10 + Singleton<StageManager>.Instance.CurrentWave) * Constants.enemyHealthMultiplier) + Constants.enemyHealthAdded, ((((Singleton<StageManager>.Instance.CurrentLevel - 1) * 10) + Singleton<StageManager>.Instance.CurrentWave) / Constants.enemyHealthDivider)) * CalculateFactorForWithinStage10()));
+        return (Mathf.Round(Mathf.Pow(Mathf.Log(((Singleton<StageManager>.Instance.CurrentLevel - 1) * Constants.noOfWavesInALevel + Singleton<StageManager>.Instance.CurrentWave) * Constants.enemyHealthMultiplier) + Constants.enemyHealthAdded, ((((Singleton<StageManager>.Instance.CurrentLevel - 1) * Constants.noOfWavesInALevel) + Singleton<StageManager>.Instance.CurrentWave) / Constants.enemyHealthDivider)) * CalculateFactorForWithinStage10()));
     }
 
     private float CalculateFactorForWithinStage10()

@@ -137,14 +137,14 @@ public class StageManager : Singleton<StageManager> {
 		UniversalAnalytics.LogEvent ("Level Progression", "Level Stats", string.Format ("Stage {0} Wave {1} Started", currentLevel, currentWave), 0);
 		deadMinnionsCountInCurrentWave = 0;
 		SpawnMinnions();
-		UIManager.Instance.UpdateStageStats (CurrentLevel, CurrentWave, 10);
+		UIManager.Instance.UpdateStageStats (CurrentLevel, CurrentWave, Constants.noOfWavesInALevel);
 	}
 
 	// Spawns 1 random minnion from available minnions
 	private void SpawnMinnions(){
 		// Only the first enemy slot is used; enemyCharacters must hold at least one entry and
 		// minnions must not be empty, or indexing throws.
-		for(int i = 0; i < 1; i++){
+		for(int i = 0; i < Constants.noOfEnemiesInAWave; i++){
 			int index = Random.Range (0, minnions.Length);
 			enemyCharacters[i].gameObject.SetActive (true);
 			// Clearing the asset before assigning and calling Reset rebuilds the skeleton even
@@ -200,11 +200,11 @@ public class StageManager : Singleton<StageManager> {
 		StartCoroutine (DestroyPuffCloudWithDelay (g, 0.8f));
 		deadMinnionsCountInCurrentWave++;
 		// One kill finishes a wave because exactly one minion spawns per wave.
-		if(deadMinnionsCountInCurrentWave == 1){
-			if(CurrentWave < 10){
+		if(deadMinnionsCountInCurrentWave == Constants.noOfEnemiesInAWave){
+			if(CurrentWave < Constants.noOfWavesInALevel){
 				InitNewWave();
 			}
-			else if(CurrentWave == 10){
+			else if(CurrentWave == Constants.noOfWavesInALevel){
 				OnWaveEnd();
 			}
 		}
@@ -232,7 +232,7 @@ public class StageManager : Singleton<StageManager> {
 			GoldDropManager.Instance.DropRelic(1f);
 		}
 		// Ask user fro rating upon level 5 multiples
-		if(CurrentLevel % 5 == 0){
+		if(CurrentLevel % Constants.showRateUsAfterLevel == 0){
 			UIManager.Instance.ShowRateUsPanel();
 		}
 
@@ -244,7 +244,7 @@ public class StageManager : Singleton<StageManager> {
 		}
 
 		// Rewards users with ascension after level 10
-		if(CurrentLevel > 10){
+		if(CurrentLevel > Constants.prestigeLevel){
 			StatsManager.Instance.PrestigeReward = StatsManager.Instance.PrestigeReward + 1;
 		}
 	}
@@ -268,7 +268,7 @@ public class StageManager : Singleton<StageManager> {
 		currentWave = CurrentWave;
 		deadMinnionsCountInCurrentWave = 0;
 		SpawnMinnions();
-		UIManager.Instance.UpdateStageStats (currentLevel, currentWave, 10);
+		UIManager.Instance.UpdateStageStats (currentLevel, currentWave, Constants.noOfWavesInALevel);
 		// While the fight is left, the Fight Boss button is the only way back to the boss.
 		if(IsBattleLeft){
 			UIManager.Instance.ShowFightBossButton(true);
@@ -336,8 +336,8 @@ public class StageManager : Singleton<StageManager> {
 	private void SetBG(){
 		// Backgrounds and music change every 5 levels and cycle; for example level 12 gives (11 /
 		// 5) % 3 = 2 with three images.
-		backgroud.sprite = backgroundImages [(currentLevel - 1) / 5 % backgroundImages.Length];
-		SoundManager.Instance.ChangeBGMusic (backgroundSounds [(currentLevel - 1) / 5 % backgroundSounds.Length]);
+		backgroud.sprite = backgroundImages [(currentLevel - 1) / Constants.chagneBGAfterLevel % backgroundImages.Length];
+		SoundManager.Instance.ChangeBGMusic (backgroundSounds [(currentLevel - 1) / Constants.chagneBGAfterLevel % backgroundSounds.Length]);
 	}
 
 	// Splash animation to show during spawn

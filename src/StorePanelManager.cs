@@ -103,36 +103,35 @@ public class StorePanelManager : MonoBehaviour
 			dealButton1.interactable = true;
 		}
 
-		// These thresholds must match the gem costs taken in OnClickDeal2 (50) and OnClickDeal3
-		// (300), and the labels set in Setup.
-		dealButton2.interactable = 50 <= Singleton<StatsManager>.Instance.Gems;
-		dealButton3.interactable = 300 <= Singleton<StatsManager>.Instance.Gems;
+		// The same gem costs that OnClickDeal2 and OnClickDeal3 take and Setup shows.
+		dealButton2.interactable = Constants.deal2Price <= Singleton<StatsManager>.Instance.Gems;
+		dealButton3.interactable = Constants.deal3Price <= Singleton<StatsManager>.Instance.Gems;
 
 		currentGoldLabel.text = Singleton<NumberValueConverter>.Instance.Convert(Singleton<StatsManager>.Instance.CurrentEarnings);
 		currentGemLabel.text = Singleton<NumberValueConverter>.Instance.Convert(Singleton<StatsManager>.Instance.Gems);
 	}
 
 	/// <summary>
-	/// Fixed display text. Changing a price or amount here does not change what is charged or
-	/// granted.
+	/// Display text from Constants. The deal prices are the ones the deals charge; the pack prices
+	/// and amounts are shown only.
 	/// </summary>
 	private void Setup()
 	{
-		dealLabel2.text = 50.ToString();
-		dealLabel3.text = 300.ToString();
-		dealValueLabel1.text = 100.ToString();
+		dealLabel2.text = Constants.deal2Price.ToString();
+		dealLabel3.text = Constants.deal3Price.ToString();
+		dealValueLabel1.text = Constants.deal1Value.ToString();
 
 		// Concatenating a float uses the current culture, so some locales show a comma, such as "$
 		// 0,99".
-		inAppPriceLabel1.text = "$ " + 0.99f;
-		inAppPriceLabel2.text = "$ " + 3.99f;
-		inAppPriceLabel3.text = "$ " + 4.99f;
-		inAppPriceLabel4.text = "$ " + 3.99f;
+		inAppPriceLabel1.text = "$ " + Constants.inAppPrice1;
+		inAppPriceLabel2.text = "$ " + Constants.inAppPrice2;
+		inAppPriceLabel3.text = "$ " + Constants.inAppPrice3;
+		inAppPriceLabel4.text = "$ " + Constants.inAppPrice4;
 
-		inAppValueLabel1.text = string.Format("{0} Gems {1} Relicks", 100, 5);
-		inAppValueLabel2.text = string.Format("{0} Gems {1} Relicks", 500, 25);
-		inAppValueLabel3.text = string.Format("{0} Gems {1} Relicks", 800, 100);
-		inAppValueLabel4.text = string.Format("{0} Gems {1} Relicks", 900, 900);
+		inAppValueLabel1.text = string.Format("{0} Gems {1} Relicks", Constants.inApp1Value1, Constants.inApp2Value1);
+		inAppValueLabel2.text = string.Format("{0} Gems {1} Relicks", Constants.inApp1Value2, Constants.inApp2Value2);
+		inAppValueLabel3.text = string.Format("{0} Gems {1} Relicks", Constants.inApp1Value3, Constants.inApp2Value3);
+		inAppValueLabel4.text = string.Format("{0} Gems {1} Relicks", Constants.inApp1Value4, Constants.inApp2Value4);
 	}		
 
 	/////////////////////////////////////////////////////////////////////////////////////////////////////////////////////////////////////////
@@ -159,7 +158,7 @@ public class StorePanelManager : MonoBehaviour
 		giftPanel.GetComponent<GiftOpenningPanel>().SetupPanel(2, (int)(Singleton<StatsManager>.Instance.CostToUpgardePlayerDamage * 1f), false);
 		// Gems are deducted only after the panel is set up. The only gate is the interactable
 		// check in Update.
-		Singleton<StatsManager>.Instance.AddGems(-50);
+		Singleton<StatsManager>.Instance.AddGems(-Constants.deal2Price);
 
 		Singleton<SoundManager>.Instance.PlayClip(rareDeal);
 		UniversalAnalytics.LogEvent("IAP", "IAP Purchases", "Deal 2 Clicks", 0);
@@ -169,7 +168,7 @@ public class StorePanelManager : MonoBehaviour
 	{
 		Singleton<MenuManager>.Instance.ShowPanel(giftPanel, true);
 		giftPanel.GetComponent<GiftOpenningPanel>().SetupPanel(4, (int)(Singleton<StatsManager>.Instance.CostToUpgardePlayerDamage * 2f), true);
-		Singleton<StatsManager>.Instance.AddGems(-300);
+		Singleton<StatsManager>.Instance.AddGems(-Constants.deal3Price);
 
 		Singleton<SoundManager>.Instance.PlayClipOnTapSource(epicDeal);
 		UniversalAnalytics.LogEvent("IAP", "IAP Purchases", "Deal 3 Clicks", 0);
