@@ -139,7 +139,7 @@ public class Achievement
         LeaderboardManager.Instance.AddScore(reward / 2);
         UIManager.Instance.ShowNotifications(false);
 
-        UniversalAnalytics.LogEvent("Gameplay", "Home Clicks", "Ach "+name+" "+CurrentLevel+" Clicks", 0);
+        UniversalAnalytics.LogEvent(Constants.GA_CATEGORY_TYPE_GAMEPLAY, Constants.GA_ACTION_TYPE_HOME, "Ach "+name+" "+CurrentLevel+" Clicks", 0);
         }
     }
 

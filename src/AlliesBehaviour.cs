@@ -382,12 +382,12 @@ public class AlliesBehaviour : MonoBehaviour {
         {
             SoundManager.Instance.OnUnlockHero();
             StatsManager.Instance.SubtractEarnings(costToUnlock);
-            UniversalAnalytics.LogEvent("Gameplay", "Upgrades Clicks", allyName + " Unlock Clicks", 0);
+            UniversalAnalytics.LogEvent(Constants.GA_CATEGORY_TYPE_GAMEPLAY, Constants.GA_ACTION_TYPE_UPGRADE, allyName + " Unlock Clicks", 0);
         }
         else
         {
             StatsManager.Instance.SubtractEarnings(costToUpgradeDPS);
-            UniversalAnalytics.LogEvent("Gameplay", "Upgrades Clicks", allyName + " DPS Clicks", 0);
+            UniversalAnalytics.LogEvent(Constants.GA_CATEGORY_TYPE_GAMEPLAY, Constants.GA_ACTION_TYPE_UPGRADE, allyName + " DPS Clicks", 0);
         }
 
         CurrentDPSLevel = currentDPSLevel + 1;
@@ -406,7 +406,7 @@ public class AlliesBehaviour : MonoBehaviour {
         SetAllyStatus();
 
         AchievementsManager.Instance.OnLevelUpAlly();
-        UniversalAnalytics.LogEvent("Gameplay", "Upgrades Clicks", allyName + " HP Clicks", 0);
+        UniversalAnalytics.LogEvent(Constants.GA_CATEGORY_TYPE_GAMEPLAY, Constants.GA_ACTION_TYPE_UPGRADE, allyName + " HP Clicks", 0);
     }
 
     float Factorial(float value)

@@ -99,7 +99,7 @@ public class FairyRewardsManager : Singleton<FairyRewardsManager>
         rewardedGold = StatsManager.Instance.CostToUpgardePlayerDamage * UnityEngine.Random.Range(2, 6);
         // Only every second bonus offers the video option, and only if an ad is loaded at that
         // moment.
-        watchVideo = (rewardCounter % 2 == 0) && Advertisement.IsReady("rewardedVideoZone");
+        watchVideo = (rewardCounter % 2 == 0) && Advertisement.IsReady(Constants.UNITY_ADS_REWARDED_AD_ZONE);
         UIManager.Instance.ShowFairyReward(true);
 
         // A still-running previous bonus is turned off before a new one is picked, so neither its
@@ -168,7 +168,7 @@ public class FairyRewardsManager : Singleton<FairyRewardsManager>
 
     public void OnWatchVideo()
     {
-        AdManager.Instance.ShowAd("rewardedVideoZone", false);
+        AdManager.Instance.ShowAd(Constants.UNITY_ADS_REWARDED_AD_ZONE, false);
     }
 
     [System.Serializable]

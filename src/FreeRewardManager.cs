@@ -24,7 +24,7 @@ public class FreeRewardManager : MonoBehaviour {
 
     void Update()
     {
-        if (!isButtonShown && Advertisement.IsReady("rewardedVideoZone"))
+        if (!isButtonShown && Advertisement.IsReady(Constants.UNITY_ADS_REWARDED_AD_ZONE))
         {
             // The minute is counted from start or from the last time the button was shown. Time
             // spent with no ad ready does not push it back.

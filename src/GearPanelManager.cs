@@ -73,7 +73,7 @@ public class GearPanelManager : MonoBehaviour {
         CrackCookieCost = crackCookieCost * 5;
 
         //Analytics
-        UniversalAnalytics.LogEvent("Gameplay", "Gear Clicks", "Fortune Cookie Clicks", 0);
+        UniversalAnalytics.LogEvent(Constants.GA_CATEGORY_TYPE_GAMEPLAY, Constants.GA_ACTION_TYPE_GEAR, "Fortune Cookie Clicks", 0);
     }
     
     public void Close ()

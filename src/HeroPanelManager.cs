@@ -97,7 +97,7 @@ public class HeroPanelManager : MonoBehaviour
         // go to none state if upgrade is tapped
         Singleton<TutorialManager>.Instance.SwitchState(TutorialManager.TutorialState.NONE);
 
-        UniversalAnalytics.LogEvent("Gameplay", "Upgrades Clicks", "Tap Power Clicks", 0);
+        UniversalAnalytics.LogEvent(Constants.GA_CATEGORY_TYPE_GAMEPLAY, Constants.GA_ACTION_TYPE_UPGRADE, "Tap Power Clicks", 0);
     }
 
     public void Close()

@@ -77,7 +77,7 @@ public class HomePanelManager : MonoBehaviour
         // show achievement button
         Singleton<TutorialManager>.Instance.ResetAchiementButton();
 
-        UniversalAnalytics.LogEvent("Gameplay", "Home Clicks", "Btn Prestige Clicks " + Singleton<AchievementsManager>.Instance.GetStatusOfAchievement("prestige"), 0);
+        UniversalAnalytics.LogEvent(Constants.GA_CATEGORY_TYPE_GAMEPLAY, Constants.GA_ACTION_TYPE_HOME, "Btn Prestige Clicks " + Singleton<AchievementsManager>.Instance.GetStatusOfAchievement("prestige"), 0);
         // Hiding pops the prestige panel off the menu stack only if it is on top.
         ShowPrestigePanel(false);
     }

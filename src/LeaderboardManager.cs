@@ -150,7 +150,7 @@ public class LeaderboardManager : Singleton<LeaderboardManager>
         {
             #if UNITY_EDITOR
             #else
-            ((PlayGamesPlatform)Social.Active).ShowLeaderboardUI("YOUR_LEADERBOARD_ID");
+            ((PlayGamesPlatform)Social.Active).ShowLeaderboardUI(Constants.leaderboard);
             #endif
         }
         else
@@ -164,7 +164,7 @@ public class LeaderboardManager : Singleton<LeaderboardManager>
        
         if (Social.localUser.authenticated)
         {       
-            Social.ReportScore(score, "YOUR_LEADERBOARD_ID", (bool success) =>
+            Social.ReportScore(score, Constants.leaderboard, (bool success) =>
             {
                 if (success)
                 {

@@ -94,7 +94,7 @@ public class PlayerBehaviour : Singleton<PlayerBehaviour>
 		Singleton<AchievementsManager>.Instance.OnTap ();
 
 		Singleton<SoundManager>.Instance.OnHit ();
-		UniversalAnalytics.LogEvent ("Gameplay", "Tap Clicks", string.Format ("Tap Clicks Stage {0} Wave {1}", Singleton<StageManager>.Instance.CurrentLevel, Singleton<StageManager>.Instance.CurrentWave).ToString ());
+		UniversalAnalytics.LogEvent (Constants.GA_CATEGORY_TYPE_GAMEPLAY, Constants.GA_ACTION_TYPE_CLICK, string.Format ("Tap Clicks Stage {0} Wave {1}", Singleton<StageManager>.Instance.CurrentLevel, Singleton<StageManager>.Instance.CurrentWave).ToString ());
 	}
 
 	public void UpgradePlayer (float valueToAdd)

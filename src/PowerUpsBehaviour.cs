@@ -134,7 +134,7 @@ public class PowerUpsBehaviour : MonoBehaviour
 		Singleton<GameManager>.Instance.DoDamage (ally.damage * damageValue, false);
 		SetButtonStatus ();
 		Singleton<SoundManager>.Instance.PlayClipOnTapSource (soundEffect);
-		UniversalAnalytics.LogEvent ("Gameplay", "Active Ability Clicks", ally.allyName + " Clicks");
+		UniversalAnalytics.LogEvent (Constants.GA_CATEGORY_TYPE_GAMEPLAY, Constants.GA_ACTION_TYPE_ABILITY, ally.allyName + " Clicks");
 		StartCoroutine (DisableEffect (effect));
 	}
 

@@ -19,7 +19,7 @@ public class RateUsPanel : MonoBehaviour
 	{
 		Singleton<GameManager>.Instance.IsRateUs = true;
 		// Marks the rating done before leaving for the store so the prompt can be suppressed.
-		Application.OpenURL ("market://details?id=com.solmezo.foodmonster");
+		Application.OpenURL (Constants.ANDROID_RATE_US_URL);
 		OnClickCancelButton ();
 	}
 

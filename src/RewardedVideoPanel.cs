@@ -45,7 +45,7 @@ public class RewardedVideoPanel : MonoBehaviour
 	public void OnClickWatchButton ()
 	{
 		// EnableCollectButton is expected to be called once the ad finishes.
-		Singleton<AdManager>.Instance.ShowAd ("rewardedVideoZone", true);
+		Singleton<AdManager>.Instance.ShowAd (Constants.UNITY_ADS_REWARDED_AD_ZONE, true);
 	}
 
 	public void OnClickCancelButton ()

@@ -134,7 +134,7 @@ public class StageManager : Singleton<StageManager> {
 	// Starting a new wave
 	private void InitNewWave(){
 		CurrentWave = currentWave + 1;
-		UniversalAnalytics.LogEvent ("Level Progression", "Level Stats", string.Format ("Stage {0} Wave {1} Started", currentLevel, currentWave), 0);
+		UniversalAnalytics.LogEvent (Constants.GA_CATEGORY_TYPE_LEVEL_PROGRESSION, Constants.GA_ACTION_TYPE_LEVEL_STATS, string.Format ("Stage {0} Wave {1} Started", currentLevel, currentWave), 0);
 		deadMinnionsCountInCurrentWave = 0;
 		SpawnMinnions();
 		UIManager.Instance.UpdateStageStats (CurrentLevel, CurrentWave, Constants.noOfWavesInALevel);
@@ -195,7 +195,7 @@ public class StageManager : Singleton<StageManager> {
 
 	// Handles minnon life and wave progression based on life
 	public void OnMinnionDead(){
-		UniversalAnalytics.LogEvent ("Level Progression", "Level Stats", string.Format ("Stage {0} Wave {1} Completed", currentLevel, currentWave), 0);
+		UniversalAnalytics.LogEvent (Constants.GA_CATEGORY_TYPE_LEVEL_PROGRESSION, Constants.GA_ACTION_TYPE_LEVEL_STATS, string.Format ("Stage {0} Wave {1} Completed", currentLevel, currentWave), 0);
 		GameObject g = (GameObject)GameObject.Instantiate (puffCloud);
 		StartCoroutine (DestroyPuffCloudWithDelay (g, 0.8f));
 		deadMinnionsCountInCurrentWave++;
@@ -214,7 +214,7 @@ public class StageManager : Singleton<StageManager> {
 
 	// Handles boss life and level progression based on life
 	public void OnBossDead(){
-		UniversalAnalytics.LogEvent ("Level Progression", "Level Stats", string.Format ("Stage {0} Boss Completed", currentLevel, currentWave), 0);
+		UniversalAnalytics.LogEvent (Constants.GA_CATEGORY_TYPE_LEVEL_PROGRESSION, Constants.GA_ACTION_TYPE_LEVEL_STATS, string.Format ("Stage {0} Boss Completed", currentLevel, currentWave), 0);
 		GameObject g = (GameObject)GameObject.Instantiate (puffCloud);
 		StartCoroutine (DestroyPuffCloudWithDelay (g, 0.8f));
 		// InitNewLevel runs first, so every CurrentLevel check below sees the new level; beating

@@ -147,7 +147,7 @@ public class StorePanelManager : MonoBehaviour
 
 		Singleton<SoundManager>.Instance.PlayClip(freeDeal);
 		Singleton<TutorialManager>.Instance.SwitchState(TutorialManager.TutorialState.NONE);
-		UniversalAnalytics.LogEvent("IAP", "IAP Purchases", "Deal 1 Clicks", 0);
+		UniversalAnalytics.LogEvent(Constants.GA_CATEGORY_TYPE_IAP, Constants.GA_ACTION_TYPE_IAP, "Deal 1 Clicks", 0);
 	}
 
 	public void OnClickDeal2()
@@ -161,7 +161,7 @@ public class StorePanelManager : MonoBehaviour
 		Singleton<StatsManager>.Instance.AddGems(-Constants.deal2Price);
 
 		Singleton<SoundManager>.Instance.PlayClip(rareDeal);
-		UniversalAnalytics.LogEvent("IAP", "IAP Purchases", "Deal 2 Clicks", 0);
+		UniversalAnalytics.LogEvent(Constants.GA_CATEGORY_TYPE_IAP, Constants.GA_ACTION_TYPE_IAP, "Deal 2 Clicks", 0);
 	}
 
 	public void OnClickDeal3()
@@ -171,7 +171,7 @@ public class StorePanelManager : MonoBehaviour
 		Singleton<StatsManager>.Instance.AddGems(-Constants.deal3Price);
 
 		Singleton<SoundManager>.Instance.PlayClipOnTapSource(epicDeal);
-		UniversalAnalytics.LogEvent("IAP", "IAP Purchases", "Deal 3 Clicks", 0);
+		UniversalAnalytics.LogEvent(Constants.GA_CATEGORY_TYPE_IAP, Constants.GA_ACTION_TYPE_IAP, "Deal 3 Clicks", 0);
 	}
 
 	public void OnClickInApp1()
@@ -181,76 +181,76 @@ public class StorePanelManager : MonoBehaviour
 		{
 			// An owned copy is consumed before buying again, so the pack can be bought more than
 			// once.
-			if (SA_Singleton<AndroidInAppPurchaseManager>.Instance.Inventory.IsProductPurchased("com.solmezo.foodmonster.pack1"))
+			if (SA_Singleton<AndroidInAppPurchaseManager>.Instance.Inventory.IsProductPurchased(Constants.inAppId1))
 			{
-				GPaymnetManagerExample.consume("com.solmezo.foodmonster.pack1");
+				GPaymnetManagerExample.consume(Constants.inAppId1);
 			}
 
-			SA_Singleton<AndroidInAppPurchaseManager>.Instance.Purchase("com.solmezo.foodmonster.pack1");
+			SA_Singleton<AndroidInAppPurchaseManager>.Instance.Purchase(Constants.inAppId1);
 		}
 		else
 		{
 			GPaymnetManagerExample.init();
 			Debug.Log("Error : PaymnetManagerExample not yet inited");
 		}
-		UniversalAnalytics.LogEvent("IAP", "IAP Purchases", "Pack 1 Clicks", 0);
+		UniversalAnalytics.LogEvent(Constants.GA_CATEGORY_TYPE_IAP, Constants.GA_ACTION_TYPE_IAP, "Pack 1 Clicks", 0);
 	}
 
 	public void OnClickInApp2()
 	{
 		if (GPaymnetManagerExample.isInited)
 		{
-			if (SA_Singleton<AndroidInAppPurchaseManager>.Instance.Inventory.IsProductPurchased("com.solmezo.foodmonster.pack2"))
+			if (SA_Singleton<AndroidInAppPurchaseManager>.Instance.Inventory.IsProductPurchased(Constants.inAppId2))
 			{
-				GPaymnetManagerExample.consume("com.solmezo.foodmonster.pack2");
+				GPaymnetManagerExample.consume(Constants.inAppId2);
 			}
 
-			SA_Singleton<AndroidInAppPurchaseManager>.Instance.Purchase("com.solmezo.foodmonster.pack2");
+			SA_Singleton<AndroidInAppPurchaseManager>.Instance.Purchase(Constants.inAppId2);
 		}
 		else
 		{
 			GPaymnetManagerExample.init();
 			Debug.Log("Error : PaymnetManagerExample not yet inited");
 		}
-		UniversalAnalytics.LogEvent("IAP", "IAP Purchases", "Pack 2 Clicks", 0);
+		UniversalAnalytics.LogEvent(Constants.GA_CATEGORY_TYPE_IAP, Constants.GA_ACTION_TYPE_IAP, "Pack 2 Clicks", 0);
 	}
 
 	public void OnClickInApp3()
 	{
 		if (GPaymnetManagerExample.isInited)
 		{
-			if (SA_Singleton<AndroidInAppPurchaseManager>.Instance.Inventory.IsProductPurchased("com.solmezo.foodmonster.pack3"))
+			if (SA_Singleton<AndroidInAppPurchaseManager>.Instance.Inventory.IsProductPurchased(Constants.inAppId3))
 			{
-				GPaymnetManagerExample.consume("com.solmezo.foodmonster.pack3");
+				GPaymnetManagerExample.consume(Constants.inAppId3);
 			}
 
-			SA_Singleton<AndroidInAppPurchaseManager>.Instance.Purchase("com.solmezo.foodmonster.pack3");
+			SA_Singleton<AndroidInAppPurchaseManager>.Instance.Purchase(Constants.inAppId3);
 		}
 		else
 		{
 			GPaymnetManagerExample.init();
 			Debug.Log("Error : PaymnetManagerExample not yet inited");
 		}
-		UniversalAnalytics.LogEvent("IAP", "IAP Purchases", "Pack 3 Clicks", 0);
+		UniversalAnalytics.LogEvent(Constants.GA_CATEGORY_TYPE_IAP, Constants.GA_ACTION_TYPE_IAP, "Pack 3 Clicks", 0);
 	}
 
 	public void OnClickInApp4()
 	{
 		if (GPaymnetManagerExample.isInited)
 		{
-			if (SA_Singleton<AndroidInAppPurchaseManager>.Instance.Inventory.IsProductPurchased("com.solmezo.foodmonster.pack4"))
+			if (SA_Singleton<AndroidInAppPurchaseManager>.Instance.Inventory.IsProductPurchased(Constants.inAppId4))
 			{
-				GPaymnetManagerExample.consume("com.solmezo.foodmonster.pack4");
+				GPaymnetManagerExample.consume(Constants.inAppId4);
 			}
 
-			SA_Singleton<AndroidInAppPurchaseManager>.Instance.Purchase("com.solmezo.foodmonster.pack4");
+			SA_Singleton<AndroidInAppPurchaseManager>.Instance.Purchase(Constants.inAppId4);
 		}
 		else
 		{
 			GPaymnetManagerExample.init();
 			Debug.Log("Error : PaymnetManagerExample not yet inited");
 		}
-		UniversalAnalytics.LogEvent("IAP", "IAP Purchases", "Pack 4 Clicks", 0);
+		UniversalAnalytics.LogEvent(Constants.GA_CATEGORY_TYPE_IAP, Constants.GA_ACTION_TYPE_IAP, "Pack 4 Clicks", 0);
 	}
 
 	/// <summary>

@@ -140,12 +140,12 @@ public class UnityVideoAds : BaseAdNetwork
 
                 if (configuration.adNetworkType == eAdsNetworkType.CROSSPROMO)
                 {
-                    UniversalAnalytics.LogEvent("Cross Promotion", "Ad Failed", AdsManager.GetGameStateName(configuration.showThisAdAt) + " " +
+                    UniversalAnalytics.LogEvent(Constants.GA_CATEGORY_TYPE_CROSSPROMO, Constants.GA_ACTION_TYPE_AD_FAILED, AdsManager.GetGameStateName(configuration.showThisAdAt) + " " +
                                                 AdsManager.GetAdNetworkName(GetAdNetworkInfo()) + " " + AdsManager.GetAdTypeName(configuration.adType), 0);
                 }
                 else
                 {
-                    UniversalAnalytics.LogEvent("Monetization", "Ad Failed", AdsManager.GetGameStateName(configuration.showThisAdAt) + " " +
+                    UniversalAnalytics.LogEvent(Constants.GA_CATEGORY_TYPE_MONETIZATION, Constants.GA_ACTION_TYPE_AD_FAILED, AdsManager.GetGameStateName(configuration.showThisAdAt) + " " +
                                                 AdsManager.GetAdNetworkName(GetAdNetworkInfo()) + " " + AdsManager.GetAdTypeName(configuration.adType), 0);
                 }
 
