@@ -467,8 +467,8 @@ public class AlliesBehaviour : MonoBehaviour {
         hpToUpgardeLabel.text = string.Format("+{0}", NumberValueConverter.Instance.Convert((CurrentHPLevel + 1) * 10));
 
         // Example: level 23 fills 0.3.
-        dpsBar.fillAmount = (float)(CurrentDPSLevel) % (float)(10) / (float)(10);
-        hpBar.fillAmount = (float)(currentHPLevel) % (float)(10) / (float)(10);
+        dpsBar.fillAmount = CurrentDPSLevel % 10 / 10f;
+        hpBar.fillAmount = currentHPLevel % 10 / 10f;
 
         
         costToRiviveLabel.text = NumberValueConverter.Instance.Convert(reviveCost);

@@ -207,15 +207,13 @@ public class FairyRewardsManager : Singleton<FairyRewardsManager>
                     // The duration is truncated to whole seconds. Seconds are not padded here, so
                     // 65 seconds shows as 1:5, unlike UpdateUI and GetTextToShow.
                     TimeSpan time = new TimeSpan(0, 0, (int)timeInSeconds);
-                    string text1 = string.Format("{0} {1}:{2}", textToShow, time.Minutes, time.Seconds);
-                    UIManager.Instance.ShowFairyRewardGameplayPanel(true, icon, text1);
+                    UIManager.Instance.ShowFairyRewardGameplayPanel(true, icon, string.Format("{0} {1}:{2}", textToShow, time.Minutes, time.Seconds));
                     break;
 
                 case Type.DOUBLE_DAMAGE:
                     GameManager.isDoubleDamage = true;
                     TimeSpan time1 = new TimeSpan(0, 0, (int)timeInSeconds);
-                    string text2 = string.Format("{0} {1}:{2}", textToShow, time1.Minutes, time1.Seconds);
-                    UIManager.Instance.ShowFairyRewardGameplayPanel(true, icon, text2);
+                    UIManager.Instance.ShowFairyRewardGameplayPanel(true, icon, string.Format("{0} {1}:{2}", textToShow, time1.Minutes, time1.Seconds));
                     break;
 
                 case Type.REVIVE_POWERUP:
@@ -227,8 +225,7 @@ public class FairyRewardsManager : Singleton<FairyRewardsManager>
                 case Type.TAP_HOLD:
                     PlayerBehaviour.isTapAndHold = true;
                     TimeSpan time2 = new TimeSpan(0, 0, (int)timeInSeconds);
-                    string text3 = string.Format("{0} {1}:{2}", textToShow, time2.Minutes, time2.Seconds);
-                    UIManager.Instance.ShowFairyRewardGameplayPanel(true, icon, text3);
+                    UIManager.Instance.ShowFairyRewardGameplayPanel(true, icon, string.Format("{0} {1}:{2}", textToShow, time2.Minutes, time2.Seconds));
                     break;
             }
         }

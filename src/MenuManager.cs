@@ -65,16 +65,16 @@ public class MenuManager : Singleton<MenuManager>
         else
         {
             // hide panel if id is same
-            GameObject temp = panels.Pop();
+            GameObject topPanel = panels.Pop();
             // Only the panel on top can be hidden; any other request puts the popped panel back
             // and leaves the stack unchanged.
-            if (temp.GetInstanceID() == panel.GetInstanceID())
+            if (topPanel.GetInstanceID() == panel.GetInstanceID())
             {
                 panel.SetActive(show);
             }
             else
             {
-                panels.Push(temp);
+                panels.Push(topPanel);
             }
 
             // if hiding last panel
@@ -109,11 +109,11 @@ public class MenuManager : Singleton<MenuManager>
     {
         if (panels.Count > 1)
         {
-            GameObject temp = panels.Pop();
-            temp.SetActive(false);
+            GameObject topPanel = panels.Pop();
+            topPanel.SetActive(false);
             // Panels that belong to a tab also reset that tab's button state; other panels return
             // -1 and skip this.
-            int id = panelManager.GetPanelId(temp.GetInstanceID());
+            int id = panelManager.GetPanelId(topPanel.GetInstanceID());
             if (id != -1)
             {
                 panelManager.ClosePanel(id);

@@ -55,8 +55,7 @@ public class PassiveGoldEarnings : MonoBehaviour
 
     private void CalculatePassiveEarnings()
     {
-        DateTime x = DateTime.Now;
-        TimeSpan span = x - CloseTime;
+        TimeSpan span = DateTime.Now - CloseTime;
 
         // Time away multiplied by ally DPS gives total damage; dividing by one enemy's health
         // gives kills, and multiplying by gold per kill gives earnings, rounded up.

@@ -136,9 +136,9 @@ public class PlayerBehaviour : Singleton<PlayerBehaviour>
 		float distance = 10000f;
 		Vector3 point = hitPoints [0].position;
 		foreach (Transform hitPoint in hitPoints) {
-			float _temp = Vector3.Distance (tapPoint, hitPoint.position);
-			if (_temp < distance) {
-				distance = _temp;
+			float hitPointDistance = Vector3.Distance (tapPoint, hitPoint.position);
+			if (hitPointDistance < distance) {
+				distance = hitPointDistance;
 				point = hitPoint.position;
 			}
 		}
