@@ -10,7 +10,7 @@ using Xunit;
 /// <summary>
 /// Jobs 2 to 17 of DESIGN.md, one test each, through the start's input lines.
 /// </summary>
-public class JobTests1 : GameTest
+public class GameplayJobTests : GameTest
 {
     static float Earnings => PlayerPrefs.GetFloat("current_earnings");
 

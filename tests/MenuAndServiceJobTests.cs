@@ -11,7 +11,7 @@ using Xunit;
 /// <summary>
 /// Jobs 18 to 34 of the design, one test each, played through the start's input lines.
 /// </summary>
-public class JobTests2 : GameTest
+public class MenuAndServiceJobTests : GameTest
 {
     // ------------------------------------------------------------------------------------------
     // Helpers
