@@ -9,9 +9,9 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// Jobs 18 to 34 of the design, one test each, played through the start's input lines.
+/// The menus and services, one test for each thing the game does, through the start's input lines.
 /// </summary>
-public class MenuAndServiceJobTests : GameTest
+public class MenuAndServiceTests : GameTest
 {
     // ------------------------------------------------------------------------------------------
     // Helpers

@@ -8,9 +8,9 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// Jobs 2 to 17 of DESIGN.md, one test each, through the start's input lines.
+/// The play itself, one test for each thing the game does, through the start's input lines.
 /// </summary>
-public class GameplayJobTests : GameTest
+public class GameplayTests : GameTest
 {
     static float Earnings => PlayerPrefs.GetFloat("current_earnings");
 
@@ -57,7 +57,7 @@ public class GameplayJobTests : GameTest
     }
 
     [Fact]
-    public void Job02_FirstTapHidesTitleAndTapTutorialTextsFollow()
+    public void FirstTapHidesTitleAndTapTutorialTextsFollow()
     {
         Play("wait 1");
         Assert.True(Active("Title"));
@@ -85,7 +85,7 @@ public class GameplayJobTests : GameTest
     }
 
     [Fact]
-    public void Job03_TapSendsHitThatDamagesOnArrivalWithHealthBarLabelAndDps()
+    public void TapSendsHitThatDamagesOnArrivalWithHealthBarLabelAndDps()
     {
         Play("tap", "tap"); // the first tap leaves the title
         Assert.True(Host.Find("TapProjectile(Clone)") != null);
@@ -108,7 +108,7 @@ public class GameplayJobTests : GameTest
     }
 
     [Fact]
-    public void Job04_MinionKillsAdvanceWavesWaveTenBringsTimedBossBossKillNextLevel()
+    public void MinionKillsAdvanceWavesWaveTenBringsTimedBossBossKillNextLevel()
     {
         PlayerPrefs.SetInt("current_level", 5);
         PlayerPrefs.SetInt("current_wave", 9);
@@ -147,7 +147,7 @@ public class GameplayJobTests : GameTest
     }
 
     [Fact]
-    public void Job05_BossTimeoutLeaveBattleAndFightBossResumeAfterRestart()
+    public void BossTimeoutLeaveBattleAndFightBossResumeAfterRestart()
     {
         PlayerPrefs.SetInt("current_wave", 10);
         PlayerPrefs.SetInt("current_level", 1);
@@ -196,7 +196,7 @@ public class GameplayJobTests : GameTest
     }
 
     [Fact]
-    public void Job06_KilledMonsterDropsItsGoldAsCoinsCollectedByClickOrAfterSevenSeconds()
+    public void KilledMonsterDropsItsGoldAsCoinsCollectedByClickOrAfterSevenSeconds()
     {
         PlayerPrefs.SetInt("current_level", 3);
         PlayerPrefs.SetFloat("player_damage", 10000);
@@ -224,7 +224,7 @@ public class GameplayJobTests : GameTest
     }
 
     [Fact]
-    public void Job07_UpgradeTapDamageFromHeroesTabAndHudButton()
+    public void UpgradeTapDamageFromHeroesTabAndHudButton()
     {
         PlayerPrefs.SetFloat("current_earnings", 100);
         Restart();
@@ -263,7 +263,7 @@ public class GameplayJobTests : GameTest
     }
 
     [Fact]
-    public void Job08_AlliesUnlockUpgradeAttackShowPopupAndLevelUpRewards()
+    public void AlliesUnlockUpgradeAttackShowPopupAndLevelUpRewards()
     {
         PlayerPrefs.SetFloat("current_earnings", 1e6f);
         Restart();
@@ -334,7 +334,7 @@ public class GameplayJobTests : GameTest
     }
 
     [Fact]
-    public void Job09_AllyDiesFreezesWithTimerAndRevivesForGemsOrOnTime()
+    public void AllyDiesFreezesWithTimerAndRevivesForGemsOrOnTime()
     {
         PlayerPrefs.SetInt("current_level", 21);
         PlayerPrefs.SetInt("Ally.One_is_unlocked", 1);
@@ -391,7 +391,7 @@ public class GameplayJobTests : GameTest
     }
 
     [Fact]
-    public void Job10_PowerUpSlowsTimeHitsBigThenCoolsDown()
+    public void PowerUpSlowsTimeHitsBigThenCoolsDown()
     {
         PlayerPrefs.SetInt("current_level", 3);
         PlayerPrefs.SetInt("Ally.One_is_unlocked", 1);
@@ -430,7 +430,7 @@ public class GameplayJobTests : GameTest
     }
 
     [Fact]
-    public void Job11_RelicsUnlockAndUpgradeFiveArtifactsWithTheirEffectsAndLocalisedStatus()
+    public void RelicsUnlockAndUpgradeFiveArtifactsWithTheirEffectsAndLocalisedStatus()
     {
         PlayerPrefs.SetInt("relicks", 100);
         PlayerPrefs.SetInt("is_relics_button", 1);
@@ -484,7 +484,7 @@ public class GameplayJobTests : GameTest
     }
 
     [Fact]
-    public void Job12_DemolishArtifactTradesGemsForRelicsAndResetsIt()
+    public void DemolishArtifactTradesGemsForRelicsAndResetsIt()
     {
         PlayerPrefs.SetInt("is_relics_button", 1);
         PlayerPrefs.SetInt("Sword.of.Power_current_level", 3);
@@ -514,7 +514,7 @@ public class GameplayJobTests : GameTest
     }
 
     [Fact]
-    public void Job13_FortuneCookieCrackedByHoldingUpgradesRandomArtifactShownInPopup()
+    public void FortuneCookieCrackedByHoldingUpgradesRandomArtifactShownInPopup()
     {
         PlayerPrefs.SetInt("is_relics_button", 1);
         PlayerPrefs.SetInt("relicks", 10);
@@ -552,7 +552,7 @@ public class GameplayJobTests : GameTest
     }
 
     [Fact]
-    public void Job14_PrestigeTradesProgressForRelics()
+    public void PrestigeTradesProgressForRelics()
     {
         PlayerPrefs.SetInt("current_level", 11);
         PlayerPrefs.SetInt("current_wave", 10);
@@ -599,7 +599,7 @@ public class GameplayJobTests : GameTest
     }
 
     [Fact]
-    public void Job15_AchievementCountsReachesGoalAndIsClaimedForGemsStarAndScore()
+    public void AchievementCountsReachesGoalAndIsClaimedForGemsStarAndScore()
     {
         PlayerPrefs.SetInt("is_home_button", 1);
         PlayerPrefs.SetInt("is_logged_in", 1);
@@ -642,7 +642,7 @@ public class GameplayJobTests : GameTest
     }
 
     [Fact]
-    public void Job16_FairyEveryThreeMinutesGivesGoldDoubleCoinsDoubleDamageOrTapAndHoldWithOrWithoutVideo()
+    public void FairyEveryThreeMinutesGivesGoldDoubleCoinsDoubleDamageOrTapAndHoldWithOrWithoutVideo()
     {
         PlayerPrefs.SetFloat("player_damage", 1e6f);
         Restart();
@@ -762,7 +762,7 @@ public class GameplayJobTests : GameTest
     }
 
     [Fact]
-    public void Job17_FreeRewardVideoEveryMinuteDropsItsGold()
+    public void FreeRewardVideoEveryMinuteDropsItsGold()
     {
         FreeRewardManager free = Get<FreeRewardManager>("FreeRewardManager");
         Play("tap", "wait 1");
