@@ -99,11 +99,9 @@ public static class Easing
     /// </summary>
     public static float EaseInQuad(float t, float b, float c, float d)
     {
-        float _c = c;
-        float _t = t / d;
-        t = _t;
+        t /= d;
 
-        return _c * (_t) * t + b;
+        return c * t * t + b;
     }
 
     /// <summary>
@@ -111,11 +109,9 @@ public static class Easing
     /// </summary>
     public static float EaseOutQuad(float t, float b, float c, float d)
     {
-        float _c = -c;
-        float _t = t / d;
-        t = _t;
+        t /= d;
 
-        return _c * (_t) * (t - 2f) + b;
+        return -c * t * (t - 2f) + b;
     }
     #endregion
 }
