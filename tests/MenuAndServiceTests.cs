@@ -86,7 +86,7 @@ public class MenuAndServiceTests : GameTest
     }
 
     // ------------------------------------------------------------------------------------------
-    // 18 Store
+    // Store
 
     [Fact]
     public void StoreFreeDealEvery30MinutesGemDealsOpenGiftsAndPacksReachBillingUnpaid()
@@ -140,7 +140,7 @@ public class MenuAndServiceTests : GameTest
     }
 
     // ------------------------------------------------------------------------------------------
-    // 19 Passive earnings
+    // Passive earnings
 
     [Fact]
     public void PassiveEarningsPayTheAlliesGoldForTheTimeAway()
@@ -162,7 +162,7 @@ public class MenuAndServiceTests : GameTest
     }
 
     // ------------------------------------------------------------------------------------------
-    // 20 Options
+    // Options
 
     [Fact]
     public void OptionsSwitchSoundNotificationsAndLanguageOpenPrivacyAndGoBack()
@@ -191,7 +191,7 @@ public class MenuAndServiceTests : GameTest
     }
 
     // ------------------------------------------------------------------------------------------
-    // 21 Local notifications
+    // Local notifications
 
     [Fact]
     public void LocalNotificationsAreScheduledOnPauseAndQuitAndByTheDemoButton()
@@ -213,7 +213,7 @@ public class MenuAndServiceTests : GameTest
     }
 
     // ------------------------------------------------------------------------------------------
-    // 22 Rate us
+    // Rate us
 
     [Fact]
     public void RateUsShowsOnEveryFifthLevelUntilRated()
@@ -238,7 +238,7 @@ public class MenuAndServiceTests : GameTest
     }
 
     // ------------------------------------------------------------------------------------------
-    // 23 Quit panel
+    // Quit panel
 
     [Fact]
     public void QuitPanelOpensOnEscapeNoClosesItYesQuits()
@@ -255,7 +255,7 @@ public class MenuAndServiceTests : GameTest
     }
 
     // ------------------------------------------------------------------------------------------
-    // 24 Menus
+    // Menus
 
     [Fact]
     public void MenusSwitchTabsAndBackEscapeOrATapOutsideCloseTheTopPanel()
@@ -292,7 +292,7 @@ public class MenuAndServiceTests : GameTest
     }
 
     // ------------------------------------------------------------------------------------------
-    // 25 Tutorial chain
+    // Tutorial chain
 
     [Fact]
     public void TutorialChainLeadsFromTapDamageToAllyToAchievementsToFreeGift()
@@ -335,7 +335,7 @@ public class MenuAndServiceTests : GameTest
     }
 
     // ------------------------------------------------------------------------------------------
-    // 26 Buttons revealed with progress
+    // Buttons revealed with progress
 
     [Fact]
     public void TabButtonsAreRevealedWithProgressAndStayRevealed()
@@ -365,7 +365,7 @@ public class MenuAndServiceTests : GameTest
     }
 
     // ------------------------------------------------------------------------------------------
-    // 27 Sign-in, leaderboard, log out
+    // Sign-in, leaderboard, log out
 
     [Fact]
     public void SignInShowsTheLeaderboardWithTheScoreAndLogOutSignsOut()
@@ -385,7 +385,7 @@ public class MenuAndServiceTests : GameTest
     }
 
     // ------------------------------------------------------------------------------------------
-    // 28 Cloud save
+    // Cloud save
 
     [Fact]
     public void CloudSaveKeepsThePlayersDataRecordInParse()
@@ -403,7 +403,7 @@ public class MenuAndServiceTests : GameTest
     }
 
     // ------------------------------------------------------------------------------------------
-    // 29 Save and resume
+    // Save and resume
 
     [Fact]
     public void GameResumesAfterARestartWhereItWasLeft()
@@ -426,7 +426,7 @@ public class MenuAndServiceTests : GameTest
     }
 
     // ------------------------------------------------------------------------------------------
-    // 30 Tuning panel
+    // Tuning panel
 
     [Fact]
     public void TuningPanelShowsAndChangesTheBalanceConstants()
@@ -458,7 +458,7 @@ public class MenuAndServiceTests : GameTest
     }
 
     // ------------------------------------------------------------------------------------------
-    // 31 Sounds and music
+    // Sounds and music
 
     [Fact]
     public void SoundsAndMusicPlayAndAreMutedWithSoundOff()
@@ -478,7 +478,7 @@ public class MenuAndServiceTests : GameTest
     }
 
     // ------------------------------------------------------------------------------------------
-    // 32 Number display
+    // Number display
 
     [Fact]
     public void NumbersShowRoundedWithTheirUnit()
@@ -494,7 +494,7 @@ public class MenuAndServiceTests : GameTest
     }
 
     // ------------------------------------------------------------------------------------------
-    // 33 UI tweens and animations
+    // UI tweens and animations
 
     [Fact]
     public void UiTweensAndAnimationsRunAndEnd()
@@ -550,7 +550,7 @@ public class MenuAndServiceTests : GameTest
     }
 
     // ------------------------------------------------------------------------------------------
-    // 34 Ads
+    // Ads
 
     [Fact]
     public void AdNetworksAreInitialisedAndRewardedVideosUnlockCollect()
